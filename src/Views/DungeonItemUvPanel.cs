@@ -1,0 +1,84 @@
+using UnityEngine;
+
+namespace GALTETOR.Views
+{
+	/// <summary>
+	/// Draws one item icon as a single quad cut from an atlas of tips sized tipSize.
+	/// </summary>
+	public class DungeonItemUvPanel : MonoBehaviour
+	{
+		private const float BlockSize = 100f;
+
+		public Camera _camera;
+
+		public Material textureMaterial;
+
+		public Texture texture;
+
+		public Vector2 screenSize;
+
+		public Vector2 tipSize;
+
+		private Vector2 uvSize;
+
+		private Mesh mesh;
+
+		private float oldDistance;
+
+		public void MakeItem(int number)
+		{
+			// uvSize is one tip as a fraction of the texture; a 64 pixel tip on a 512 wide texture
+			// gives 0.125.
+			uvSize.x = tipSize.x / (float)texture.width;
+			uvSize.y = tipSize.y / (float)texture.height;
+			// The renderer and mesh are made only on the first call, so later calls just rebuild
+			// the quad.
+			if (base.gameObject.GetComponent<MeshRenderer>() == null)
+			{
+				MeshRenderer meshRenderer = base.gameObject.AddComponent<MeshRenderer>();
+				meshRenderer.material = textureMaterial;
+				textureMaterial.mainTexture = texture;
+				mesh = base.gameObject.AddComponent<MeshFilter>().mesh;
+				mesh.Clear();
+			}
+			// UpdatePanel needs the mesh built above; calling it before MakeItem has no mesh to
+			// clear.
+			UpdatePanel(number);
+		}
+
+		private void MakePanel(Vector3 basepos, System.Collections.Generic.List<Vector3> vertices, System.Collections.Generic.List<Vector2> uv, System.Collections.Generic.List<int> triangles, int xIndex, int yIndex)
+		{
+			int count = vertices.Count;
+			vertices.Add(basepos + new Vector3(0f, 0f, 0f));
+			vertices.Add(basepos + new Vector3(0f, 1f, 0f));
+			vertices.Add(basepos + new Vector3(1f, 0f, 0f));
+			vertices.Add(basepos + new Vector3(1f, 1f, 0f));
+			// UV origin is bottom-left, so row index counts up from the bottom of the texture.
+			uv.Add(new Vector2((float)xIndex * uvSize.x, (float)yIndex * uvSize.y));
+			uv.Add(new Vector2((float)xIndex * uvSize.x, (float)yIndex * uvSize.y + uvSize.y));
+			uv.Add(new Vector2((float)xIndex * uvSize.x + uvSize.x, (float)yIndex * uvSize.y));
+			uv.Add(new Vector2((float)xIndex * uvSize.x + uvSize.x, (float)yIndex * uvSize.y + uvSize.y));
+			// Two triangles, 0-1-2 and 1-3-2, cover the unit quad.
+			triangles.Add(count);
+			triangles.Add(count + 1);
+			triangles.Add(count + 2);
+			triangles.Add(count + 1);
+			triangles.Add(count + 3);
+			triangles.Add(count + 2);
+		}
+
+		public void UpdatePanel(int number)
+		{
+			mesh.Clear();
+			System.Collections.Generic.List<Vector3> list = new System.Collections.Generic.List<Vector3>();
+			System.Collections.Generic.List<Vector2> list2 = new System.Collections.Generic.List<Vector2>();
+			System.Collections.Generic.List<int> list3 = new System.Collections.Generic.List<int>();
+			// The atlas is read as eight columns wide; number 11 picks column 3, row 1.
+			MakePanel(Vector3.zero, list, list2, list3, number % 8, number / 8);
+			mesh.vertices = list.ToArray();
+			mesh.uv = list2.ToArray();
+			mesh.triangles = list3.ToArray();
+			mesh.RecalculateNormals();
+		}
+	}
+}
