@@ -7,7 +7,6 @@ using JsonFx.Json;
 
 using GALTETOR.API;
 using GALTETOR.DataModels;
-using GALTETOR.Pages.TitlePage;
 using GALTETOR.Views;
 
 using UnityEngine;

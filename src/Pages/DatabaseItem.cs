@@ -458,7 +458,7 @@ namespace GALTETOR.Pages
                 _bookPowerCell.SetActive(true);
             }
             //剣、盾、アクセ はパラメーター、未識別確率、呪い確率
-            if (CurrentModel.Type == ItemType.Sword || CurrentModel.Type == ItemType.Shield || CurrentModel.Type == ItemType.Accessory)
+            if (CurrentModel.Type == ItemType.Weapon || CurrentModel.Type == ItemType.Shield || CurrentModel.Type == ItemType.Accessory)
             {
                 _unrecognizedProbCell.SetActive(true);
                 _cursedProbCell.SetActive(true);
@@ -481,8 +481,8 @@ namespace GALTETOR.Pages
 
             // The effect and attack type rows follow the type directly and are not part of the
             // reset above.
-            _effectCell.SetActive(CurrentModel.Type == ItemType.Sword || CurrentModel.Type == ItemType.Book || CurrentModel.Type == ItemType.Arrow);
-            _attackTypeCell.SetActive(CurrentModel.Type == ItemType.Sword || CurrentModel.Type == ItemType.Arrow);
+            _effectCell.SetActive(CurrentModel.Type == ItemType.Weapon || CurrentModel.Type == ItemType.Book || CurrentModel.Type == ItemType.Arrow);
+            _attackTypeCell.SetActive(CurrentModel.Type == ItemType.Weapon || CurrentModel.Type == ItemType.Arrow);
 
 
             // NGUI tables do not relayout on their own when children are toggled, so both tables

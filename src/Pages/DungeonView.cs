@@ -236,7 +236,7 @@ namespace GALTETOR.Pages
          if (floor != null)
          {
             // Restored runs keep their saved layout, so only new runs regenerate random floors.
-            if (floor.MakeMode == FloorModel.Mode.Random && isRestore == false)
+            if (floor.MakeMode == FloorMakeMode.Random && isRestore == false)
             {
                FloorModel make;
                try
@@ -970,7 +970,7 @@ namespace GALTETOR.Pages
                   _messageWindow.AddText(mes);
                }
 
-               if (trap.Type == TrapType.Arrow || trap.Type == TrapType.Mine)
+               if (trap.Type == TrapType.Arrow || trap.Type == TrapType.Damage)
                {
                   ShowDamagePopup(new Vector3(0, 120, 0), res.Damage, PopupType.Damage);
                   _characterView.FlashAnimation();

@@ -239,6 +239,7 @@ namespace GALTETOR.Pages {
 					ProjectDataJson saveData = new ProjectDataJson();
 					saveData.DefaultProject(empty);
 					saveData.ProjectName = title;
+					saveData.OpenSlot = select;
 					SaveData.SetFromJson(saveData, false);
 					SaveFunction.Write(saveData, select);
 				};
@@ -382,8 +383,7 @@ namespace GALTETOR.Pages {
 		
 		public static string TitleBgmName() {
 			string[] bgmList = { "dungeon1", "dungeon2", "dungeon3", "field4" };
-			// Next's upper bound is exclusive, so only indexes 0 to 2 are ever picked.
-			return bgmList[new System.Random().Next(0, 3)];
+			return bgmList[new System.Random().Next(0, bgmList.Length)];
 		}
 		
 		void OpenProject1() {

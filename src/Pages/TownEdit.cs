@@ -61,7 +61,7 @@ namespace GALTETOR.Pages {
 			// 最初に表示するタブ
 			_generalEdit.Set(MainMenuView.SaveData.Town.General);
 			
-			this.PlaySimpleHelp("TownEdit");
+			SimpleHelpManager.PlaySimpleHelp(this, SimpleHelpTypeKey.TownEdit);
 		}
 		
 		/// <summary>

@@ -5,7 +5,6 @@ using GALTETOR.DataModels;
 using GALTETOR.Views;
 using UnityEngine;
 using Application = UnityEngine.Application;
-using AudioType = GALTETOR.DataModels.AudioType;
 using Debug = UnityEngine.Debug;
 
 namespace GALTETOR.Play

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using GALTETOR.DataModels;
-using GALTETOR.Run;
 using UnityEngine;
 
 namespace GALTETOR.Play {

@@ -67,7 +67,7 @@ namespace GALTETOR.Views
             // Finds the index of the first entry whose SpriteKey matches, and throws if none does,
             // so SetResourceCharacterType must have filled CurrentData first. The grid is four
             // columns wide and row numbers count down from 5, so index 6 gives x = 2, y = 4.
-            CurrentSelectId = CurrentData.Select((v, i) => new gg<int, CharacterGraphic>(i, v)).First(item => item.Value.SpriteKey == character.SpriteKey).Index;
+            CurrentSelectId = CurrentData.Select((v, i) => new { Index = i, Value = v }).First(item => item.Value.SpriteKey == character.SpriteKey).Index;
             var x = CurrentSelectId % 4;
             var y = 5 - CurrentSelectId / 4;
 

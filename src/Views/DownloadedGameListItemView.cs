@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using GALTETOR.DataModels;
-using GALTETOR.Pages.TitlePage;
+using GALTETOR.Pages;
 
 namespace GALTETOR.Views{
 
@@ -35,7 +35,7 @@ namespace GALTETOR.Views{
 
 			// Shows the star sprite for games the user has already starred. The sprite is never
 			// switched back, so rows that get reused with other data keep the star.
-			if(UserProfile.MyStars.Any((x) => x == m.RpgId)){
+			if(TitlePage.UserProfile.MyStars.Any((x) => x == m.RpgId)){
 
 				_goodButton.normalSprite = "star";
 				_goodButton.pressedSprite = "star";
@@ -81,8 +81,8 @@ namespace GALTETOR.Views{
 				yield return al.AwaitResponse();
 				// The star is saved to the profile only after the alert is answered. If the view
 				// goes away first, the saved star list stays unchanged.
-				UserProfile.MyStars.Add(this.CurrentModel.RpgId);
-				UserProfile.Apply();
+				TitlePage.UserProfile.MyStars.Add(this.CurrentModel.RpgId);
+				TitlePage.UserProfile.Apply();
 			}
 
 		}

@@ -218,7 +218,7 @@ namespace GALTETOR.Views
 
                 // The downloaded game replaces the loaded project data before the play callback
                 // switches screens.
-                projectData.SetFromJson(projectDataJson, isDefault: true);
+                projectData.SetFromJson(projectDataJson, downloadedPlay: true);
 
                 // プレイボタン押下時コールバック
                 if (this.onPlayGame != null)

@@ -105,7 +105,7 @@ namespace GALTETOR.Views
 
             // Save and escape buttons exist only when the dungeon turns them on, so the button
             // order depends on these switches.
-            if (d.Save == GALTETOR.DataModels.DungeonSwitch.On)
+            if (d.Save == GALTETOR.DataModels.Allow.Always)
             {
                 var saveButton = _menuGrid.Create<ButtonWithLabel>(_menuButtonPrefab);
                 saveButton.SetText(UILocalize.GetLocalizedString("Dungeon_Menu_Save"));
@@ -114,7 +114,7 @@ namespace GALTETOR.Views
                 buttonCount += 50;
             }
 
-            if (d.Escape == GALTETOR.DataModels.DungeonSwitch.On)
+            if (d.Escape == GALTETOR.DataModels.Allow.Always)
             {
                 var escapeButton = _menuGrid.Create<ButtonWithLabel>(_menuButtonPrefab);
                 escapeButton.SetText(UILocalize.GetLocalizedString("Dungeon_Menu_Escape"));

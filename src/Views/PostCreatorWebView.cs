@@ -262,8 +262,8 @@ namespace GALTETOR.Views
             {
                 // Without a ticket the user is sent to the store; the ticket label is refreshed
                 // after a purchase.
-                var purchase = InduceStore.InductionToStore(this, UILocalize.GetLocalizedString("Lack_Of_Ticket_Number"), openStore: true,
-                    postPurchased: () => StoreCallback());
+                var purchase = InduceStore.InductionToStore(this, UILocalize.GetLocalizedString("Lack_Of_Ticket_Number"), forceInductionToStore: true,
+                    callback: () => StoreCallback());
                 yield break;
             }
 

@@ -285,7 +285,7 @@ namespace GALTETOR.Views
                             projectData = projDataObj.AddComponent<ProjectData>();
                         }
 
-                        projectData.SetFromJson(projectDataJson, isDefault: true);
+                        projectData.SetFromJson(projectDataJson, downloadedPlay: true);
 
                         // プレイ開始ボタン押下時コールバック
                         if (this.onPlayGame != null)

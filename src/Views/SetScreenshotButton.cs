@@ -1,5 +1,5 @@
 using GALTETOR.DataModels;
-using GALTETOR.Pages.TitlePage;
+using GALTETOR.Pages;
 using System;
 using UnityEngine;
 
@@ -39,7 +39,7 @@ namespace GALTETOR.Views
 
 				System.Action act = () =>
 				{
-					if (UserProfile.PurchasePro) SetRemoveButtonState(true);
+					if (TitlePage.UserProfile.PurchasePro) SetRemoveButtonState(true);
 
 					if (onPurchased != null) onPurchased();
 				};
@@ -63,7 +63,7 @@ namespace GALTETOR.Views
 			});
 
 			// The remove button starts out shown only when PurchasePro is already set.
-			SetRemoveButtonState(UserProfile.PurchasePro);
+			SetRemoveButtonState(TitlePage.UserProfile.PurchasePro);
 
 			// The inspector texture is kept as the placeholder that RemoveTexture puts back.
 			if (defaultRect == null) defaultRect = _texture.mainTexture;

@@ -3,7 +3,6 @@ using System.Collections;
 using GALTETOR.DataModels;
 using GALTETOR;
 using GALTETOR.API;
-using TELVOBEX.Models;
 using GALTETOR.Pages;
 
 namespace GALTETOR.Views

@@ -6,7 +6,6 @@ using UnityEngine;
 using GALTETOR.Play;
 using TELVOBEX.Views;
 using System.Linq;
-using GALTETOR.Database;
 
 namespace GALTETOR.Views
 {

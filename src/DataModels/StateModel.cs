@@ -1,0 +1,9 @@
+using System;
+
+namespace GALTETOR.DataModels
+{
+    [Serializable]
+    public class StateModel
+    {
+    }
+}

@@ -1,0 +1,12 @@
+namespace GALTETOR.Play
+{
+    /// <summary>
+    /// Shop lists: buy, sell, and none open.
+    /// </summary>
+    public enum ListAction
+    {
+        Buy,
+        Sell,
+        Close
+    }
+}

@@ -1,0 +1,12 @@
+namespace GALTETOR.Play
+{
+    /// <summary>
+    /// Storage lists: deposit, withdraw, and none open.
+    /// </summary>
+    public enum StorageAction
+    {
+        Leave,
+        GetOut,
+        Close
+    }
+}

@@ -1,0 +1,10 @@
+namespace GALTETOR.Views
+{
+    public enum ConfirmNextFloorDialogResponse
+    {
+        Next,
+        Save,
+        Escape,
+        Cancel
+    }
+}

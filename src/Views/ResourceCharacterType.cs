@@ -1,0 +1,11 @@
+namespace GALTETOR.Views
+{
+    /// <summary>
+    /// Which graphics the character selector lists.
+    /// </summary>
+    public enum ResourceCharacterType
+    {
+        Character,
+        Monster
+    }
+}
