@@ -25,11 +25,13 @@ namespace GALTETOR.Host
 		};
 
 		/// <summary>Longest game time one command may run before the game counts as settled.</summary>
-		public const float MaxSettleSeconds = 60f;
+		public const float MaxSettleSeconds = 5f;
 
 		private readonly string _data;
 		private readonly string _photo;
 		private string _server;
+		/// <summary>The stand-in server the host started (none with --server).</summary>
+		private static GALTETOR.Server.GameServer _ownServer;
 
 		public Game(string dataDir = null, string serverUrl = null, string photo = null)
 		{
@@ -40,6 +42,88 @@ namespace GALTETOR.Host
 
 		public string ServerUrl { get { return _server; } }
 
+		/// <summary>
+		/// What the game's prefabs hold beyond their fields: a radio group's option buttons, and
+		/// the tab that shows first in the editors.
+		/// </summary>
+		static Game()
+		{
+			SceneBuilder.Prepare[typeof(GALTETOR.Views.RadioButtonGroup)] = group => {
+				for (int i = 1; i <= RadioOptions; i++)
+				{
+					var option = new GameObject("Option" + i);
+					option.transform.SetParent(group.transform);
+					new GameObject("RadioButton").AddComponent<GALTETOR.Views.RadioButton>().transform.SetParent(option.transform);
+				}
+			};
+			// A picker's items (a label each) centre themselves on a click, in the grid that
+			// centres them.
+			SceneBuilder.Prepare[typeof(GALTETOR.Views.Picker)] = picker => {
+				var grid = (UIGrid)Field(picker, "_grid");
+				Field(picker, "_centerOnChild", grid.gameObject.AddComponent<UICenterOnChild>());
+				var element = (GameObject)Field(picker, "_element");
+				element.AddComponent<UICenterOnClick>();
+				GameObject label = SceneBuilder.Prefab("Label");
+				label.AddComponent<UILabel>();
+				label.transform.SetParent(element.transform);
+			};
+			// The effect chooser shows every effect the game defines, each with its button.
+			SceneBuilder.Prepare[typeof(GALTETOR.Pages.EffectSelectView)] = view => {
+				var table = (UITable)Field(view, "_table");
+				var panels = new GALTETOR.Views.EffectUVPanel[Effects];
+				for (int i = 0; i < panels.Length; i++)
+				{
+					var cell = new GameObject("Effect" + (i + 1));
+					cell.transform.SetParent(table.transform);
+					panels[i] = new GameObject("EffectUVPanel").AddComponent<GALTETOR.Views.EffectUVPanel>();
+					panels[i].transform.SetParent(cell.transform);
+					new GameObject("Button").AddComponent<UIButton>().transform.SetParent(cell.transform);
+				}
+				Field(view, "_evs", panels);
+			};
+			// The play scene's opening, ending and town start hidden; PlayManager shows each in turn.
+			SceneBuilder.Prepare[typeof(GALTETOR.Play.PlayManager)] = play => {
+				foreach (string screen in new[] { "_opening", "_ending", "_town" }) play.transform.Find(screen).gameObject.SetActive(false);
+			};
+			// The information mark shows only when the code turns it on.
+			SceneBuilder.Prepare[typeof(GALTETOR.Views.MainMenuView)] = menu => menu.transform.Find("_infoNoticeMark").gameObject.SetActive(false);
+			SceneBuilder.Prepare[typeof(GALTETOR.Pages.Database)] = page => ShowFirst(page, "_databaseCharacter", "_databaseItem", "_databaseMonster", "_databaseSystem");
+			SceneBuilder.Prepare[typeof(GALTETOR.Pages.TownEdit)] = page => ShowFirst(page, "_generalEdit", "_shopEdit", "_blacksmithEdit", "_storageEdit");
+			// The dungeon's battle-effect panels, used in turn.
+			SceneBuilder.Prepare[typeof(GALTETOR.Pages.DungeonView)] = view => {
+				var panels = (List<GALTETOR.Views.EffectUVPanel>)Field(view, "_effectViews");
+				for (int i = 1; i <= DungeonEffectViews; i++)
+				{
+					panels.Add((GALTETOR.Views.EffectUVPanel)SceneBuilder.BuildRoot(typeof(GALTETOR.Views.EffectUVPanel), "_effectView" + i, view.gameObject));
+				}
+			};
+		}
+
+		/// <summary>The battle effects the game defines (EffectIdList ids 1 to 31).</summary>
+		public const int Effects = 31;
+
+		/// <summary>Battle-effect panels of the dungeon scene.</summary>
+		public const int DungeonEffectViews = 3;
+
+		/// <summary>Option buttons of every radio group (the most any of the game's choices has).</summary>
+		public const int RadioOptions = 4;
+
+		/// <summary>Reads (or, given a value, sets) a serialized field of a prefab's component.</summary>
+		private static object Field(Component c, string name, object value = null)
+		{
+			var f = c.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
+			if (value != null) f.SetValue(c, value);
+			return f.GetValue(c);
+		}
+
+		private static void ShowFirst(Component page, params string[] tabs)
+		{
+			foreach (string tab in tabs.Skip(1))
+			{
+				page.transform.Find(tab).gameObject.SetActive(false);
+			}
+		}
+
 		public void Start()
 		{
 			if (_data != null)
@@ -49,7 +133,15 @@ namespace GALTETOR.Host
 			}
 			if (_server == null)
 			{
-				_server = "http://127.0.0.1:" + FreePort() + "/";
+				// A restart in the same folder keeps the stand-in server and what was posted to it.
+				string folder = Directory.GetCurrentDirectory();
+				if (_ownServer == null || _ownServer.Folder != folder)
+				{
+					if (_ownServer != null) _ownServer.Stop();
+					_ownServer = new GALTETOR.Server.GameServer(folder, FreePort());
+					_ownServer.Start();
+				}
+				_server = _ownServer.Url;
 			}
 			if (!_server.EndsWith("/")) _server += "/";
 			StoreAPIs.BaseURL = _server;
@@ -64,6 +156,8 @@ namespace GALTETOR.Host
 		public void Stop()
 		{
 			EngineLoop.Reset();
+			if (_ownServer != null) _ownServer.Stop();
+			_ownServer = null;
 		}
 
 		private static int FreePort()
@@ -87,6 +181,11 @@ namespace GALTETOR.Host
 			}
 			var uiRoot = new GameObject("UI Root");
 			uiRoot.AddComponent<UIRoot>();
+			// NGUI's UI Root carries the camera that turns touches into presses (UIJoystick reads it).
+			var uiCamera = new GameObject("Camera");
+			uiCamera.AddComponent<Camera>();
+			uiCamera.AddComponent<UICamera>();
+			uiCamera.transform.SetParent(uiRoot.transform);
 			Component root = SceneBuilder.BuildRoot(type, scene, uiRoot);
 			new GameObject("AudioManager").AddComponent<AudioManager>();
 			NamedObjects(scene, root.gameObject);
@@ -96,12 +195,16 @@ namespace GALTETOR.Host
 		/// <summary>Objects that the code finds by name, and the slot numbers of the title.</summary>
 		private static void NamedObjects(string scene, GameObject root)
 		{
+			// The link watcher's prefab, which the scenes instantiate, carries its component.
+			Resources.Load<GameObject>("Prefabs/Other/WatchUrlScheme").GetComponent<GALTETOR.Views.WatchUrlScheme>();
 			if (scene == "Title")
 			{
-				Transform kamcord = root.transform.Find("_kamcordRootPrefab");
+				// The title's prefab fields themselves (not children of the title) carry these names.
+				var kamcord = (GameObject)Field(root.GetComponent<GALTETOR.Pages.TitlePage>(), "_kamcordRootPrefab");
 				kamcord.name = "Kamcord";
-				kamcord.Find("KamcordPrefab");
-				root.transform.Find("_frameRootPrefab").name = "Frame";
+				kamcord.transform.Find("KamcordPrefab");
+				kamcord.GetComponent<GALTETOR.Views.KamcordObject>();
+				((GameObject)Field(root.GetComponent<GALTETOR.Pages.TitlePage>(), "_frameRootPrefab")).name = "Frame";
 				for (int slot = 1; slot <= 3; slot++)
 				{
 					root.transform.Find("_openSlot" + slot + "Button").GetComponent<GALTETOR.Views.SlotButtonView>().Slot = slot;
@@ -158,6 +261,25 @@ namespace GALTETOR.Host
 					Wait(seconds);
 					result = null;
 					break;
+				case "touch":
+					float x, y;
+					string[] xy = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+					if (xy.Length < 3 || !float.TryParse(xy[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out x) || !float.TryParse(xy[2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out y))
+					{
+						return "usage: touch X Y\n";
+					}
+					Touch(x, y);
+					result = null;
+					break;
+				case "hold":
+					string[] h = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+					float hx = 0, hy = 0, hs = 0;
+					if (h.Length < 5 || !float.TryParse(h[2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out hx) || !float.TryParse(h[3], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out hy) || !float.TryParse(h[4], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out hs))
+					{
+						return "usage: hold NAME DX DY SECONDS\n";
+					}
+					result = Hold(h[1], hx, hy, hs) ? null : "no active object " + h[1];
+					break;
 				case "show":
 					return Show();
 				case "open":
@@ -166,7 +288,7 @@ namespace GALTETOR.Host
 					result = null;
 					break;
 				default:
-					return "unknown command: " + words[0] + " (tap, type, wait, show, open, quit)\n";
+					return "unknown command: " + words[0] + " (tap, type, touch, hold, wait, show, open, quit)\n";
 			}
 			var sb = new StringBuilder();
 			if (result != null) sb.AppendLine(result);
@@ -179,6 +301,36 @@ namespace GALTETOR.Host
 		{
 			GameObject go = Find(name);
 			if (go == null) return false;
+			go.SendMessage("OnClick");
+			Settle();
+			return true;
+		}
+
+		/// <summary>A press and release at a screen point (pixels of the 640x1136 screen, origin bottom-left).</summary>
+		public void Touch(float x, float y)
+		{
+			Input.Touch(x, y);
+			Settle();
+		}
+
+		/// <summary>
+		/// A finger held on the object (a joystick, a hold button) DX DY screen pixels from its
+		/// centre for SECONDS of game time, then lifted: NGUI's OnPress(true), the frames, OnPress(false),
+		/// OnClick.
+		/// </summary>
+		public bool Hold(string name, float dx, float dy, float seconds)
+		{
+			GameObject go = Find(name);
+			if (go == null) return false;
+			Vector3 centre = UICamera.mainCamera.WorldToScreenPoint(go.transform.position);
+			UICamera.currentTouchID = -1;
+			UICamera.currentTouch = UICamera.GetTouch(-1);
+			UICamera.currentTouch.pos = new Vector2(centre.x + dx, centre.y + dy);
+			go.SendMessage("OnPress", true);
+			float end = Time.time + seconds;
+			while (Time.time < end) EngineLoop.Frame();
+			go.SendMessage("OnPress", false);
+			// Lifted where it was pressed: NGUI counts that as a click too.
 			go.SendMessage("OnClick");
 			Settle();
 			return true;
@@ -204,7 +356,7 @@ namespace GALTETOR.Host
 			Settle();
 		}
 
-		/// <summary>The active labels, inputs and buttons with their paths and text.</summary>
+		/// <summary>The active labels, inputs, buttons and other clickable objects with their paths and text.</summary>
 		public string Show()
 		{
 			var sb = new StringBuilder();
@@ -214,11 +366,16 @@ namespace GALTETOR.Host
 				string path = PathOf(go);
 				foreach (UILabel label in go.GetComponents<UILabel>())
 				{
-					if (!string.IsNullOrEmpty(label.text)) sb.AppendLine("label  " + path + " \"" + label.text + "\"");
+					bool inputText = go.transform.parent != null && go.transform.parent.GetComponents<UIInput>().Any(i => i.label == label);
+					if (!string.IsNullOrEmpty(label.text) && !inputText) sb.AppendLine("label  " + path + " \"" + label.text.Replace("\n", "\\n") + "\"");
 				}
 				foreach (UIInput input in go.GetComponents<UIInput>())
 				{
-					sb.AppendLine("input  " + path + " \"" + input.value + "\"");
+					sb.AppendLine("input  " + path + " \"" + (input.label != null ? input.label.text : input.value) + "\"");
+				}
+				if (go.GetComponents<UIButton>().Length == 0 && go.GetComponents<MonoBehaviour>().Any(m => m.GetType().GetMethod("OnClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public, null, System.Type.EmptyTypes, null) != null))
+				{
+					sb.AppendLine("tap    " + path);
 				}
 				foreach (UIButton button in go.GetComponents<UIButton>())
 				{
@@ -236,6 +393,7 @@ namespace GALTETOR.Host
 		public GameObject Find(string spec)
 		{
 			string[] parts = spec.Trim('/').Split('/');
+			GameObject faded = null;
 			foreach (GameObject go in ActiveObjects())
 			{
 				List<string> path = Segments(go);
@@ -247,9 +405,23 @@ namespace GALTETOR.Host
 					string part = parts[i];
 					match = part.Contains("#") ? seg == part : seg.Split('#')[0] == part || seg == part + "#1";
 				}
-				if (match) return go;
+				if (match && !FadedOut(go)) return go;
+				if (match && faded == null) faded = go;
 			}
-			return null;
+			return faded;
+		}
+
+		/// <summary>
+		/// Faded to alpha 0 by a TweenAlpha on it or above it (a window closed with FadeClose whose
+		/// object stays): NGUI's raycast skips such widgets, so a visible match is taken first.
+		/// </summary>
+		private static bool FadedOut(GameObject go)
+		{
+			for (Transform t = go.transform; t != null; t = t.parent)
+			{
+				if (t.gameObject.GetComponents<TweenAlpha>().Any(a => a.value < 0.001f)) return true;
+			}
+			return false;
 		}
 
 		private static IEnumerable<GameObject> ActiveObjects()

@@ -11,14 +11,36 @@ namespace GALTETOR.Tests
 	/// <summary>Starts the game through the host in a fresh data folder.</summary>
 	public static class Play
 	{
+		/// <summary>What the game logged as errors (exceptions included) since the last Start.</summary>
+		public static StringWriter Errors = new StringWriter();
+
 		public static Game Start(Action<string> before = null)
 		{
 			string dir = Path.Combine(Path.GetTempPath(), "galtetor-tests", Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dir);
 			Directory.SetCurrentDirectory(dir);
+			Errors = new StringWriter();
+			Console.SetError(Errors);
 			before?.Invoke(dir);
 			var game = new Game(dir);
 			game.Start();
+			return game;
+		}
+
+		/// <summary>
+		/// The editor with a project in slot 1 (the sample or a new one), every first-visit help
+		/// already seen.
+		/// </summary>
+		public static Game Editor(bool sample = true)
+		{
+			var game = Start(dir => {
+				foreach (var key in typeof(GALTETOR.Pages.SimpleHelpTypeKey).GetFields())
+				{
+					GALTETOR.Pages.SimpleHelpManager.SetVisited((string)key.GetValue(null), true);
+				}
+			});
+			game.Tap("_openSlot1Button/_button", sample ? "_sampleButton" : "_newButton");
+			Assert.Equal("MainMenu", Application.loadedLevelName);
 			return game;
 		}
 

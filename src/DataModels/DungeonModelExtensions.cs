@@ -3,14 +3,15 @@ namespace GALTETOR.DataModels
     public static class DungeonModelExtensions
     {
         /// <summary>
-        /// Shallow copy: the floors and id lists stay shared. UniqueId gets a fresh Guid from the
-        /// field initializer. MonsterHouseFloor and MonsterHouseProbability are not copied.
+        /// Shallow copy: the floors and id lists stay shared, and the copy keeps the dungeon's
+        /// UniqueId. MonsterHouseFloor and MonsterHouseProbability are not copied.
         /// </summary>
         public static DungeonModel Clone(this DungeonModel m)
         {
             return new DungeonModel()
             {
                 DungeonName = m.DungeonName,
+                UniqueId = m.UniqueId,
                 FloorCount = m.FloorCount,
                 CantBringing = m.CantBringing,
                 ClearToOrder = m.ClearToOrder,

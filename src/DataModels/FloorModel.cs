@@ -38,8 +38,7 @@ namespace GALTETOR.DataModels
     {
         /// <summary>
         /// Shallow copy: the lists and room infos stay shared with the source floor, so editing
-        /// them changes both. TrapCountPerFloor, Boss and MonsterHouseProbability are not copied
-        /// and reset to their defaults.
+        /// them changes both.
         /// </summary>
         public static FloorModel Clone(this FloorModel m)
         {
@@ -53,6 +52,9 @@ namespace GALTETOR.DataModels
                 DropItemIds = m.DropItemIds,
                 DropTrap = m.DropTrap,
                 ItemCountPerFloor = m.ItemCountPerFloor,
+                TrapCountPerFloor = m.TrapCountPerFloor,
+                Boss = m.Boss,
+                MonsterHouseProbability = m.MonsterHouseProbability,
                 BgmNumber = m.BgmNumber,
                 FloorEvents = m.FloorEvents,
                 MakeMode = m.MakeMode,

@@ -17,9 +17,7 @@ namespace GALTETOR.DataModels
 		{   
             string path = ReturnPathPlaydata(t);
 
-            // Serializes the component itself, not DataToJson(), while LoadPlayData reads
-            // PlayingDataJson; only matching public field names carry over.
-            string serialize = JsonFx.Json.JsonWriter.Serialize(data);
+            string serialize = JsonFx.Json.JsonWriter.Serialize(data.DataToJson());
 
             try
             {

@@ -69,17 +69,18 @@ namespace GALTETOR.Pages
             EventDelegate.Add(dlb.onSelect, () =>
             {
                 DungeonEditView dev = this.Create<DungeonEditView>(base.gameObject, _dungeonEditPrefab);
-                // Reads the save data by this captured index, so the index must still match the
-                // dungeon's position in the list.
-                dev.SetData(MainMenuView.SaveData.Dungeon[index]);
+                // The row's place in the grid is its dungeon's current position in the list, also
+                // after rows above it were deleted.
+                int row = _dungeonGrid.GetIndex(dlb.transform);
+                dev.SetData(MainMenuView.SaveData.Dungeon[row]);
                 dev.onFinishEdit += (r) => {
-                    dlb.SetData(r, index + 1);
-                    MainMenuView.SaveData.Dungeon[index] = r;
+                    dlb.SetData(r, row + 1);
+                    MainMenuView.SaveData.Dungeon[row] = r;
                 };
                 dev.onDelete += () =>
                 {
-                    MainMenuView.SaveData.Dungeon.RemoveAt(index);
-                    _dungeonGrid.RemoveChild(index);
+                    MainMenuView.SaveData.Dungeon.RemoveAt(row);
+                    _dungeonGrid.RemoveChild(row);
                     _dungeonGrid.Reposition();
                     //番号
                     int num = 0;
@@ -100,14 +101,15 @@ namespace GALTETOR.Pages
             {
                 // A dungeon with no floors yet cannot open the floor list, so a notice is shown
                 // instead.
-                if (MainMenuView.SaveData.Dungeon[index].DungeonFloors == null)
+                int row = _dungeonGrid.GetIndex(dlb.transform);
+                if (MainMenuView.SaveData.Dungeon[row].DungeonFloors == null)
                 {
                     //未設定時 アラートを表示
                     GALTETOR.DataModels.CommonAlertViewModel.ShowMessageSingle(base.gameObject, _alertView, null, UILocalize.GetLocalizedString("Dungeon_Initial_Create_Notice_Dialog"));
                     return;
                 }
                 _floorListView.gameObject.SetActive(true);
-                _floorListView.SetData(MainMenuView.SaveData.Dungeon[index]);
+                _floorListView.SetData(MainMenuView.SaveData.Dungeon[row]);
                 // The floor list starts one screen width to the right and slides in while the
                 // dungeon list slides out left.
                 _floorListView.transform.localPosition = new Vector2(640, 0);

@@ -1067,6 +1067,8 @@ namespace GALTETOR.Pages
       {
          // The restore info is cleared first, so a death or escape cannot be resumed.
          PlayManager.PlayingData.DungeonRestoreInfo = null;
+         _eventEnd = false;
+         DungeonModel.TakeDeathPenalty();
          SingletonMonoBehaviour<AudioManager>.Instance.FadeOutBGM();
          SingletonMonoBehaviour<AudioManager>.Instance.PlaySE(PlayManager.ProjectData.System.Se_GameOver);
 

@@ -199,6 +199,9 @@ namespace GALTETOR.Pages {
 				DontDestroyOnLoad(frameRoot);
 			}
 			
+			// A downloaded game quits to this scene: no game is being played any more, so a link
+			// may open one again (the editor's MainMenuView clears it the same way).
+			GALTETOR.Play.PlayManager.IsPlaying = false;
 			WatchUrlScheme.Setup(this);
 		}
 		

@@ -364,14 +364,16 @@ namespace GALTETOR.Play
 			var result = SelectedItem.EquipItem(PlayManager.PlayingData.PlayerModel);
 			if(result) // アイテムの種類ごとの使い方確認
 			{
+				// ShowItem clears the description and the selection, so it runs before the notice.
+				var equipped = SelectedItem;
+				ShowItem();
+				
 				// 装備した場合
-				if(SelectedItem.Curse)
+				if(equipped.Curse)
 				{
 					// 呪いついているよ、お前呪われているけどしてるよ宣告
-					_itemDescriptionLabel.text = string.Format(UILocalize.GetLocalizedString("Play_Dungeon_Take_Curse"), SelectedItem.Name);
+					_itemDescriptionLabel.text = string.Format(UILocalize.GetLocalizedString("Play_Dungeon_Take_Curse"), equipped.Name);
 				}
-				
-				ShowItem();
 				
 				return;
 			}

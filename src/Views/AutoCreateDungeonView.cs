@@ -273,12 +273,11 @@ namespace GALTETOR.Views
 				CurrentFloorModel = models[0];
 
 				SettingSave();
-			}
-			// Reached also when the user declines; then ld is still null.
-			ld.Close();
+				ld.Close();
 
-			AlertView done = CommonAlertViewModel.ShowMessageSingle(gameObject, _alertView, null, UILocalize.GetLocalizedString("Dungeon_Floor_Create_Success"));
-			EventDelegate.Add(done.onOneButton, new EventDelegate.Callback(Close));
+				AlertView done = CommonAlertViewModel.ShowMessageSingle(gameObject, _alertView, null, UILocalize.GetLocalizedString("Dungeon_Floor_Create_Success"));
+				EventDelegate.Add(done.onOneButton, new EventDelegate.Callback(Close));
+			}
 		}
 
 		private void DungeonTheme()

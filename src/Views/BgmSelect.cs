@@ -68,9 +68,9 @@ namespace GALTETOR.Views
     {
       this.FadeClose();
 
-      // ResumeBgm must be set before closing; a null value throws on Length.
+      // A null or empty ResumeBgm (the SE pickers set none) resumes nothing.
       if (AudioManager.Instance.AttachBGMSource.clip != null &&
-        ResumeBgm.Length > 0 &&
+        !string.IsNullOrEmpty(ResumeBgm) &&
         ResumeBgm != AudioManager.Instance.AttachBGMSource.clip.name )
       {
         AudioManager.Instance.PlayBGM(ResumeBgm);

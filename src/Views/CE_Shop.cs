@@ -56,6 +56,7 @@ namespace GALTETOR.Views{
 			SelectedItem = cmd.LineUpItemIds ?? new List<int>();
 			RefreshTable();		
 
+			FaceId = cmd.FaceId;
 			_faceSprite.spriteName = string.Format("face" + cmd.FaceId.ToString("00")); 
 		}
 

@@ -3,6 +3,7 @@
 // prefab copy, the language setting (no text table ships: a key is its own text), the typewriter's
 // finish, and the values of the rest. Nothing is drawn, scrolled or touched.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public static class NGUITools
@@ -126,6 +127,30 @@ public class UICenterOnChild : MonoBehaviour
 	public GameObject centeredObject
 	{
 		get { return mCenteredObject; }
+	}
+
+	/// <summary>Centres the child (at once: nothing scrolls) and runs onFinished.</summary>
+	public void CenterOn(Transform target)
+	{
+		mCenteredObject = target.gameObject;
+		if (onFinished != null) onFinished();
+	}
+}
+
+/// <summary>A click on the item centres it in the UICenterOnChild above it.</summary>
+public class UICenterOnClick : MonoBehaviour
+{
+	void OnClick()
+	{
+		for (Transform t = transform.parent; t != null; t = t.parent)
+		{
+			UICenterOnChild center = t.GetComponents<UICenterOnChild>().FirstOrDefault();
+			if (center != null)
+			{
+				if (center.enabled) center.CenterOn(transform);
+				return;
+			}
+		}
 	}
 }
 

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's static services: Application (scene loads at the end of the
 // frame), Time (a fixed step per frame, no real sleeping), Debug (prints), PlayerPrefs (kept in a
-// file in the current folder), Resources (blank placeholders: no assets ship), Screen and Input.
+// file in the current folder), Resources (blank placeholders: no assets ship), Screen and Input (the host's touches).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -181,17 +181,25 @@ namespace UnityEngine
 		public static int height = 1136;
 	}
 
-	/// <summary>No pointer: the host clicks buttons directly.</summary>
+	/// <summary>The pointer: the host's touch is a press and release at a screen point in one frame.</summary>
 	public static class Input
 	{
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		private static Vector3 _position;
+		private static int _touchFrame = -1;
 
-		public static bool GetMouseButtonDown(int button) { return false; }
+		/// <summary>A press and release at the screen point (pixels, origin bottom-left) during the next frame.</summary>
+		public static void Touch(float x, float y)
+		{
+			_position = new Vector3(x, y, 0);
+			_touchFrame = Time.frameCount + 1;
+		}
 
-		public static bool GetMouseButtonUp(int button) { return false; }
+		public static Vector3 mousePosition { get { return _position; } }
 
-		public static bool GetMouseButton(int button) { return false; }
+		public static bool GetMouseButtonDown(int button) { return button == 0 && Time.frameCount == _touchFrame; }
 
-		public static int touchCount { get { return 0; } }
+		public static bool GetMouseButtonUp(int button) { return GetMouseButtonDown(button); }
+
+		public static bool GetMouseButton(int button) { return GetMouseButtonDown(button); }
 	}
 }

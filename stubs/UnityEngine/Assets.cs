@@ -165,7 +165,10 @@ namespace UnityEngine
 		public Vector3 center;
 	}
 
-	/// <summary>An orthographic 2D camera: world and screen share their x and y.</summary>
+	/// <summary>
+	/// An orthographic 2D camera of size 1, as NGUI's: the screen's height spans world y -1 to 1,
+	/// centred on the screen.
+	/// </summary>
 	public class Camera : Behaviour
 	{
 		public static Camera main
@@ -173,11 +176,23 @@ namespace UnityEngine
 			get { return FindObjectOfType<Camera>() ?? new GameObject("Main Camera").AddComponent<Camera>(); }
 		}
 
-		public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
+		private static float Half { get { return Screen.height / 2f; } }
 
-		public Vector3 WorldToScreenPoint(Vector3 position) { return position; }
+		public Vector3 ScreenToWorldPoint(Vector3 position)
+		{
+			return new Vector3((position.x - Screen.width / 2f) / Half, (position.y - Half) / Half, position.z);
+		}
 
-		public Ray ScreenPointToRay(Vector3 position) { return new Ray(new Vector3(position.x, position.y, -10f), Vector3.forward); }
+		public Vector3 WorldToScreenPoint(Vector3 position)
+		{
+			return new Vector3(position.x * Half + Screen.width / 2f, position.y * Half + Half, position.z);
+		}
+
+		public Ray ScreenPointToRay(Vector3 position)
+		{
+			Vector3 world = ScreenToWorldPoint(position);
+			return new Ray(new Vector3(world.x, world.y, -10f), Vector3.forward);
+		}
 	}
 
 	public class Animation : Behaviour

@@ -36,7 +36,7 @@ namespace UnityEngine
 		private static readonly List<GameObject> live = new List<GameObject>();
 		private static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		private static readonly List<KeyValuePair<float, Object>> destroyQueue = new List<KeyValuePair<float, Object>>();
-		private static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+		private static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
 		private static string pendingLevel;
 
 		/// <summary>Builds the named scene; false when the scene is not available.</summary>
@@ -60,7 +60,7 @@ namespace UnityEngine
 
 		internal static MethodInfo FindMethod(Type type, string name, int parameters = -1)
 		{
-			string key = type.FullName + "." + name + "/" + parameters;
+			var key = (type, name, parameters);
 			if (methods.TryGetValue(key, out MethodInfo m)) return m;
 			for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 			{

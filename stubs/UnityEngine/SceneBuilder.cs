@@ -65,14 +65,7 @@ namespace UnityEngine
 
 		internal static Component Build(GameObject go, Type type)
 		{
-			return Build(go, type, Depth(go), new HashSet<Type>());
-		}
-
-		private static int Depth(GameObject go)
-		{
-			int d = 0;
-			for (Transform t = go.transform.parent; !ReferenceEquals(t, null); t = t.parent) d++;
-			return Math.Min(d, MaxDepth);
+			return Build(go, type, 0, new HashSet<Type>());
 		}
 
 		private static Component Build(GameObject go, Type type, int depth, HashSet<Type> path)
