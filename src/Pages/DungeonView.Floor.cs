@@ -126,6 +126,8 @@ namespace GALTETOR.Pages
             yield return StartCoroutine(FloorEvent(enterEvents));
          }
 
+         // Only the floor a saved run resumes on counts as restored; later floors play their events.
+         isRestore = false;
          _eventEnd = true;
       }
 
@@ -138,11 +140,6 @@ namespace GALTETOR.Pages
       /// </summary>
       private IEnumerator Turn()
       {
-         if (DungeonPlayModel.CurrentHp <= 0)
-         {
-            yield break;
-         }
-
          _turnCount++;
          if (DungeonModel.CurrentStamina > 0)
          {

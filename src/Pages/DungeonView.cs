@@ -1067,7 +1067,7 @@ namespace GALTETOR.Pages
       {
          // The restore info is cleared first, so a death or escape cannot be resumed.
          PlayManager.PlayingData.DungeonRestoreInfo = null;
-         _eventEnd = false;
+         // The dungeon's death penalties, once, on the way back to town.
          DungeonModel.TakeDeathPenalty();
          SingletonMonoBehaviour<AudioManager>.Instance.FadeOutBGM();
          SingletonMonoBehaviour<AudioManager>.Instance.PlaySE(PlayManager.ProjectData.System.Se_GameOver);
