@@ -89,6 +89,18 @@ namespace GALTETOR.Host
 			SceneBuilder.Prepare[typeof(GALTETOR.Views.MainMenuView)] = menu => menu.transform.Find("_infoNoticeMark").gameObject.SetActive(false);
 			SceneBuilder.Prepare[typeof(GALTETOR.Pages.Database)] = page => ShowFirst(page, "_databaseCharacter", "_databaseItem", "_databaseMonster", "_databaseSystem");
 			SceneBuilder.Prepare[typeof(GALTETOR.Pages.TownEdit)] = page => ShowFirst(page, "_generalEdit", "_shopEdit", "_blacksmithEdit", "_storageEdit");
+			// The dungeon menu's parts sit in the panels that the code fades, all closed at first,
+			// as is the stairs dialog.
+			SceneBuilder.Prepare[typeof(GALTETOR.Views.MenuView)] = menu => {
+				Inside(menu, "_mainMenu", "_mainWidget", "_menuGrid");
+				Inside(menu, "_informationPanel", "_informationView");
+				Inside(menu, "_itemMenu", "_itemGrid", "_inventoryCountLabel", "_sortButton");
+				Inside(menu, "_itemConfirmPanel", "_itemUseButton", "_itemPutButton", "_itemThrowButton", "_itemTextLabel");
+				Inside(menu, "_settingPanel", "_bgmButton", "_seButton");
+			};
+			SceneBuilder.Prepare[typeof(GALTETOR.Views.ConfirmNextFloorDialog)] = dialog => TweenAlpha.Begin(dialog.gameObject, 0f, 0f);
+			// A dungeon row's number label carries the name that DungeonListView renumbers by.
+			SceneBuilder.Prepare[typeof(GALTETOR.Views.DungeonListButton)] = row => ((Component)Field(row, "_numberLabel")).gameObject.name = "Label (Num)";
 			// The dungeon's battle-effect panels, used in turn.
 			SceneBuilder.Prepare[typeof(GALTETOR.Pages.DungeonView)] = view => {
 				var panels = (List<GALTETOR.Views.EffectUVPanel>)Field(view, "_effectViews");
@@ -114,6 +126,14 @@ namespace GALTETOR.Host
 			var f = c.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
 			if (value != null) f.SetValue(c, value);
 			return f.GetValue(c);
+		}
+
+		/// <summary>Puts the fields' objects under the panel field's object, and closes the panel (alpha 0).</summary>
+		private static void Inside(Component c, string panel, params string[] fields)
+		{
+			GameObject go = ((Component)Field(c, panel)).gameObject;
+			foreach (string f in fields) ((Component)Field(c, f)).transform.SetParent(go.transform);
+			TweenAlpha.Begin(go, 0f, 0f);
 		}
 
 		private static void ShowFirst(Component page, params string[] tabs)
@@ -212,7 +232,10 @@ namespace GALTETOR.Host
 			}
 			if (scene == "Play" || scene == "Dungeon")
 			{
-				SceneBuilder.BuildRoot(typeof(GALTETOR.Views.UserDebugDialogView), "UserDebugDialog", root.transform.parent.gameObject);
+				// The dialog starts closed; its open button stands outside it.
+				var debug = SceneBuilder.BuildRoot(typeof(GALTETOR.Views.UserDebugDialogView), "UserDebugDialog", root.transform.parent.gameObject);
+				((Component)Field(debug, "_debugButton")).transform.SetParent(root.transform.parent);
+				TweenAlpha.Begin(debug.gameObject, 0f, 0f);
 			}
 		}
 
@@ -356,12 +379,12 @@ namespace GALTETOR.Host
 			Settle();
 		}
 
-		/// <summary>The active labels, inputs, buttons and other clickable objects with their paths and text.</summary>
+		/// <summary>The visible labels, inputs, buttons and other clickable objects with their paths and text.</summary>
 		public string Show()
 		{
 			var sb = new StringBuilder();
 			sb.AppendLine("[scene " + Application.loadedLevelName + "]");
-			foreach (GameObject go in ActiveObjects())
+			foreach (GameObject go in ActiveObjects().Where(g => !FadedOut(g)))
 			{
 				string path = PathOf(go);
 				foreach (UILabel label in go.GetComponents<UILabel>())
@@ -393,7 +416,6 @@ namespace GALTETOR.Host
 		public GameObject Find(string spec)
 		{
 			string[] parts = spec.Trim('/').Split('/');
-			GameObject faded = null;
 			foreach (GameObject go in ActiveObjects())
 			{
 				List<string> path = Segments(go);
@@ -406,14 +428,13 @@ namespace GALTETOR.Host
 					match = part.Contains("#") ? seg == part : seg.Split('#')[0] == part || seg == part + "#1";
 				}
 				if (match && !FadedOut(go)) return go;
-				if (match && faded == null) faded = go;
 			}
-			return faded;
+			return null;
 		}
 
 		/// <summary>
 		/// Faded to alpha 0 by a TweenAlpha on it or above it (a window closed with FadeClose whose
-		/// object stays): NGUI's raycast skips such widgets, so a visible match is taken first.
+		/// object stays): NGUI never presses such widgets.
 		/// </summary>
 		private static bool FadedOut(GameObject go)
 		{

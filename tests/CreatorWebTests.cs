@@ -172,6 +172,9 @@ namespace GALTETOR.Tests
 			Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(ProductDetailView)));
 			game.Open("galtetor://dataopen?id=x3");
 			Assert.Equal("Creator_Web_Url_Scheme_Fail", game.Label("_alertView(Clone)/_textLabel"));
+			game.Tap("_oneButton");
+			game.Open("galtetor://dataopen?id=99999999999");
+			Assert.Equal("Creator_Web_Url_Scheme_Fail", game.Label("_alertView(Clone)/_textLabel"));
 		}
 
 		[Fact]

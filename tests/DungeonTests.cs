@@ -85,7 +85,7 @@ namespace GALTETOR.Tests
 
 		static string Menu(int n) { return "_menuGrid/_menuButtonPrefab(Clone)#" + n + "/_btn"; }
 		static string Stairs(int n) { return "_selectGrid/_menuButtonPrefab(Clone)#" + n + "/_btn"; }
-		static string Cell(int n) { return "_menuView/_itemGrid/_itemListItemPrefab(Clone)" + (n > 1 ? "#" + n : "") + "/_btn"; }
+		static string Cell(int n) { return "_itemMenu/_itemGrid/_itemListItemPrefab(Clone)" + (n > 1 ? "#" + n : "") + "/_btn"; }
 
 		/// <summary>Opens the item list and uses (or equips) its n-th item.</summary>
 		static void UseItem(Game game, int n, string button = "_itemUseButton/_btn")
@@ -211,6 +211,22 @@ namespace GALTETOR.Tests
 		}
 
 		[Fact]
+		public void P2_AStairsSaveOnTheLastFloorResumesAsItsClear()
+		{
+			var game = Enter((p, d) => d.DungeonFloors = new List<FloorModel> { Floor(Corridor) });
+			Go(game, 1, 0, 5);
+			game.Tap(Stairs(2), "_menuView/_alertView(Clone)/_okButton", "_menuView/_alertView(Clone)/_oneButton");
+			game = Play.Restart(game);
+			game.Tap("_openSlot1Button/_button", "_testPlayButton", "_loadGameButton");
+			game.Wait(3);
+			Assert.Equal("Play_Dungeon_Clear", game.Label("_messageLabel"));
+			game.Tap("_tapRect");
+			game.Wait(3);
+			Assert.Equal("Play", Application.loadedLevelName);
+			Assert.True(Data.DungeonClearInfo[0].IsClear);
+		}
+
+		[Fact]
 		public void D9_TheLastStairsClearTheDungeonAndOpenTheNextOne()
 		{
 			var game = Enter((p, d) => d.DungeonFloors = new List<FloorModel> { Floor(Corridor) });
@@ -285,7 +301,7 @@ namespace GALTETOR.Tests
 			Assert.EndsWith("Game_Arrow_None", Log(game));
 			Assert.Equal(100, mons.CurrentHp);
 			UseItem(game, 1);
-			game.Tap("_atk2Button");
+			game.Tap("_normalButton", "_atk2Button", "_normalButton", "_atk2Button");
 			Assert.Equal(2, Inv[0].Number);
 			Assert.True(mons.CurrentHp < 100);
 			int hp = mons.CurrentHp;
@@ -296,14 +312,14 @@ namespace GALTETOR.Tests
 		}
 
 		[Fact]
-		public void D6_DrinkAPotionWhenHurtReadABookAndIdentifyAnUnknownItem()
+		public void D6_DrinkAPotionWhenHurtReadABookIdentifyAndUncurseAnUnknownItem()
 		{
 			var game = Enter((p, d) => {
-				p.Item[3].UnrecognizedProbability = 100;
+				p.Item[3].UnrecognizedProbability = 100; p.Item[3].CursedProbability = 100;
 				FloorModel f = Floor(new[] { "#######", "#@.RR>#", "#######" }, Monster(p));
 				f.DropItemIds.Add(3); f.ItemCountPerFloor = 1;
 				d.DungeonFloors = new List<FloorModel> { f };
-			}, 0, 21, 19);
+			}, 0, 21, 19, 24);
 			DungeonPlayModel.CurrentHp = 4;
 			UseItem(game, 1);
 			Assert.Equal("Hp  14/14", game.Label("_hpLabel"));
@@ -311,10 +327,12 @@ namespace GALTETOR.Tests
 			Assert.Empty(Model.Monsters);
 			Assert.Contains("Game_Monster_Defeat", Log(game));
 			Go(game, 1, 0, 3);
-			InventoryItemModel unknown = Inv[1];
-			Assert.NotNull(unknown.ViewedItemName);
-			game.Tap("_normalButton", Menu(1), Cell(1), "_itemUseButton/_btn", "_targetList/_itemGrid/_itemListItemPrefab(Clone)#2/_btn", "_targetList/_alertView(Clone)/_okButton");
+			InventoryItemModel unknown = Inv[2];
+			Assert.True(unknown.ViewedItemName != null && unknown.Curse);
+			game.Tap("_normalButton", Menu(1), Cell(1), "_itemUseButton/_btn", "_targetList/_itemGrid/_itemListItemPrefab(Clone)#3/_btn", "_targetList/_alertView(Clone)/_okButton");
 			Assert.Null(unknown.ViewedItemName);
+			game.Tap(Cell(1), "_itemUseButton/_btn", "_targetList/_itemGrid/_itemListItemPrefab(Clone)/_btn", "_targetList/_alertView(Clone)/_okButton");
+			Assert.False(unknown.Curse);
 			Assert.Equal(new[] { unknown }, Inv);
 		}
 
@@ -333,6 +351,27 @@ namespace GALTETOR.Tests
 			Assert.Equal(0, Data.Gold);
 			Assert.Equal(ItemType.Weapon, Inv.Single().Item.Type);
 			Assert.Equal("0 G", game.Label("_playerInfoView/_moneyLabel"));
+		}
+
+		[Fact]
+		public void AMonsterPlacedOnTheHerosTileAttacksToo()
+		{
+			var game = Enter((p, d) => {
+				FloorModel f = Floor(new[] { "#####", "#@R>#", "#####" }, Monster(p, atk: 4));
+				f.InitialPosition = new Position(2, 1);
+				d.DungeonFloors = new List<FloorModel> { f };
+			});
+			Assert.True(Model.Monsters.Single().CurrentPosition.Equal(Model.CurrentPosition));
+			game.Tap("_stepsButton");
+			Assert.Contains("Game_Monster_Attack", Log(game));
+		}
+
+		[Fact]
+		public void FoundEquipmentIsCursedAtAboutItsRate()
+		{
+			var sword = new ItemModel { Type = ItemType.Weapon, UnrecognizedProbability = 35, CursedProbability = 15 };
+			int cursed = Enumerable.Range(0, 1000).Count(i => new InventoryItemModel(new DungeonItemModel { OriginalModel = sword }).Curse);
+			Assert.InRange(cursed, 20, 100);
 		}
 
 		[Fact]

@@ -77,6 +77,7 @@ namespace GALTETOR.Tests
 			var game = DungeonList("A", "B", "C");
 			var id = MainMenuView.SaveData.Dungeon[2].UniqueId;
 			game.Tap("_dungeonListItemPrefab(Clone)#1/_dungeonButton", Edit + "/_deleteButton", Edit + "/_alertView(Clone)/_okButton");
+			Assert.Equal("1", game.Label("_dungeonListItemPrefab(Clone)#1/Label (Num)"));
 			game.Tap("_dungeonListItemPrefab(Clone)#2/_dungeonButton");
 			Assert.Equal("C", game.Label(Edit + "/_dungeonNameInput/_input/label"));
 			game.Type("_dungeonNameInput", "C2");
@@ -153,6 +154,8 @@ namespace GALTETOR.Tests
 			game.Type("_shopEdit/_messageInput", "Buy!");
 			game.Tap("_blacksmithButton");
 			game.Type("_exercisePrice", "120");
+			game.Tap("_shopButton");
+			Assert.Null(game.Find("_itemLineUp/_cell(Clone)#28"));
 			game.Tap("_storageButton", "_storageEdit/_availableButton");
 			game.Type("_numberInput", "30");
 			game.Tap("_townEditorPrefab(Clone)/_closeButton");

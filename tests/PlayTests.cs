@@ -127,7 +127,8 @@ namespace GALTETOR.Tests
 			var game = Town(300, 3, 4);
 			game.Tap(Cell("_townMenu", 1), "_useButton/_btn", "_shopButton", "_buyButton");
 			game.Tap(Cell("_shopPrefab(Clone)", 1), "_executeButton/_btn", "_alertView(Clone)/_okButton");
-			game.Tap(Cell("_shopPrefab(Clone)", 2), "_executeButton/_btn", "_alertView(Clone)/_okButton");
+			game.Tap(Cell("_shopPrefab(Clone)", 2), "_executeButton/_btn", "_alertView(Clone)/_okButton", "_executeButton/_btn");
+			Assert.Null(game.Find("_alertView(Clone)/_okButton"));
 			Assert.Equal(50, Data.Gold);
 			game.Tap(Cell("_shopPrefab(Clone)", 3));
 			Assert.False(Enabled(game, "_executeButton/_btn"));
@@ -220,6 +221,7 @@ namespace GALTETOR.Tests
 			Application.LoadLevel("Play");
 			game.Settle();
 			Assert.Null(game.Find("_debugButton"));
+			Assert.False(game.Type("_levelInput", "9"));
 			game.Tap("_title/_closeButton");
 			Assert.Equal("Title", Application.loadedLevelName);
 		}

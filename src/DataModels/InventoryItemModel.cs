@@ -48,9 +48,7 @@ namespace GALTETOR.DataModels
 				// Roll 0-99; with UnrecognizedProbability 30, rolls below 70 clear the name, so
 				// about 30% stay unidentified.
 				ViewedItemName = GotUnrecognizedName(item.OriginalModel.Type);
-				// A fresh Random seeded with TickCount; this seed and the curse roll below can
-				// match, making the two rolls correlated.
-				if (new System.Random(System.Environment.TickCount).Next(0, 100) < (100 - item.OriginalModel.UnrecognizedProbability)) 
+				if (Ex.Random().Next(0, 100) < (100 - item.OriginalModel.UnrecognizedProbability)) 
 				{
 					ViewedItemName = null;
 				}
@@ -58,7 +56,7 @@ namespace GALTETOR.DataModels
 			// Copied before the curse roll so a curse can override it with Define.CurseCorrect.
 			EquipmentCorrect = item.EquipmentCorrect;
 			//見つけた物かつ確率で呪い付きかつ装備品のみ対象
-			if (ViewedItemName != null && !item.IsRide && new System.Random(System.Environment.TickCount).Next(0, 100) < item.OriginalModel.CursedProbability) 
+			if (ViewedItemName != null && !item.IsRide && Ex.Random().Next(0, 100) < item.OriginalModel.CursedProbability) 
 			{
 				if (Item.Type == ItemType.Weapon || Item.Type == ItemType.Shield || Item.Type == ItemType.Accessory)
 				{

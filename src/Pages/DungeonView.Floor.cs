@@ -203,8 +203,9 @@ namespace GALTETOR.Pages
       private IEnumerator MonsterAttack(DungeonMonsterModel mons)
       {
          Position heroPos = DungeonModel.CurrentPosition;
-         mons.Facing(ToDirection(Math.Sign(heroPos.x - mons.CurrentPosition.x),
-                                 Math.Sign(heroPos.y - mons.CurrentPosition.y)).Value);
+         Direction? facing = ToDirection(Math.Sign(heroPos.x - mons.CurrentPosition.x),
+                                         Math.Sign(heroPos.y - mons.CurrentPosition.y));
+         if (facing.HasValue) mons.Facing(facing.Value);
          mons.View.AttackMotion(0.2f);
 
          string name = mons.OriginalModel.Name;

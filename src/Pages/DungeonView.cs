@@ -156,6 +156,11 @@ namespace GALTETOR.Pages
                }
                else
                {
+                  // The menu still starts on the saved floor, and the clear message plays as for a
+                  // clear played through.
+                  DungeonModel.CurrentFloor = restoreInfo.CurrentFloor;
+                  _menuView.DungeonModel = DungeonModel;
+                  isRestore = false;
                   StartCoroutine(DungeonClear());
                   return;
                }
@@ -757,17 +762,16 @@ namespace GALTETOR.Pages
 
       private IEnumerator ArrowShot()
       {
-         // ConsumedArrow is called before the PassTurn and MenuOpen check.
+         if (DungeonModel.PassTurn || DungeonModel.MenuOpen)
+         {
+            yield break;
+         }
+
          InventoryItemModel arrow = DungeonModel.ConsumedArrow();
 
          if (arrow == null)
          {
             _messageWindow.AddText(UILocalize.GetLocalizedString("Game_Arrow_None"));
-            yield break;
-         }
-
-         if (DungeonModel.PassTurn || DungeonModel.MenuOpen)
-         {
             yield break;
          }
 

@@ -57,6 +57,7 @@ namespace GALTETOR.Pages {
 			}
 			_availableButton.SetState(shop.Available);
 			_messageInput.Text = shop.Message;
+			_itemLineUp.ResetAll();
 			_itemLineUp.Create(MainMenuView.SaveData.Item.Select(x => x.Name).ToArray());
 			RefreshTable();
 			_faceSprite.spriteName = string.Format("face" + shop.FaceId.ToString("00"));

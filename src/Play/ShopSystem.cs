@@ -267,12 +267,12 @@ namespace GALTETOR.Play
                 yield return al.AwaitResponse();
                 if (al.Response == true)
                 {
-                    // The same instance from the buy list is added. The list is not rebuilt
-                    // afterwards, so SelectedItem still points at it.
                     PlayManager.PlayingData.Inventory.Add(SelectedItem);
                     PlayManager.PlayingData.Gold -= SelectedItem.Item.Price;
 
                     _messageLabel.text = string.Format(UILocalize.GetLocalizedString("Play_Shop_Buy_Message"), SelectedItem.Item.Name);
+                    // The buy list is built afresh, so the next purchase is a new item with its own gold check.
+                    ChangeList(ListAction.Buy);
 
                 }
 

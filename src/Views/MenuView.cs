@@ -703,10 +703,9 @@ namespace GALTETOR.Views
                         return;
                     }
 
-                    // Unlike the other two cases, this path does not remove the scroll from the
-                    // inventory.
                     var originalItem = DungeonModel.Inventory.First(x => x.UniqueId == i.UniqueId);
                     originalItem.Curse = false;
+                    DungeonModel.Inventory.Remove(SelectedItem);
                     var name = originalItem.Item.Name;
                     GALTETOR.DataModels.CommonAlertViewModel.ShowMessageSingle(gameObject, _alertView, null, string.Format(UILocalize.GetLocalizedString("Play_Menu_Solve_Curse"), name));
 

@@ -101,10 +101,13 @@ namespace GALTETOR.Views
 			int? id = null;
             try
             {
-                // int.Parse also throws OverflowException, which neither catch handles.
                 id = int.Parse(idString); 
             }
             catch (System.InvalidCastException)
+            {
+                id = null;
+            }
+            catch (System.OverflowException)
             {
                 id = null;
             }
