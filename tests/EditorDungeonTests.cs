@@ -77,7 +77,8 @@ namespace GALTETOR.Tests
 			var game = DungeonList("A", "B", "C");
 			var id = MainMenuView.SaveData.Dungeon[2].UniqueId;
 			game.Tap("_dungeonListItemPrefab(Clone)#1/_dungeonButton", Edit + "/_deleteButton", Edit + "/_alertView(Clone)/_okButton");
-			Assert.Equal("1", game.Label("_dungeonListItemPrefab(Clone)#1/Label (Num)"));
+			var row = game.Find("_dungeonListItemPrefab(Clone)#1").GetComponent<DungeonListButton>();
+			Assert.Equal("1", ((UILabel)typeof(DungeonListButton).GetField("_numberLabel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(row)).text);
 			game.Tap("_dungeonListItemPrefab(Clone)#2/_dungeonButton");
 			Assert.Equal("C", game.Label(Edit + "/_dungeonNameInput/_input/label"));
 			game.Type("_dungeonNameInput", "C2");
