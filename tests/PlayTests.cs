@@ -60,6 +60,10 @@ namespace GALTETOR.Tests
 			Assert.Equal("0 G", game.Label("_playerInfoView/_moneyLabel"));
 			Assert.NotNull(game.Find("_town/_goDungeonButton"));
 			Assert.Equal("", Play.Errors.ToString());
+			UnityEngine.Object.DestroyImmediate(GameObject.Find("ProjectData"));
+			Application.LoadLevel("Play");
+			game.Settle();
+			Assert.Same(MainMenuView.SaveData.System, Project.System);
 		}
 
 		[Fact]
@@ -141,6 +145,9 @@ namespace GALTETOR.Tests
 			Assert.Equal(650, Data.Gold);
 			Assert.Equal("650 G", game.Label("_playerInfoView/_moneyLabel"));
 			Assert.Equal(new[] { 3, 0, 16 }, Inv.Select(x => x.Item.Id));
+			Project.System.MaxInventory = 3;
+			game.Tap("_buyButton", Cell("_shopPrefab(Clone)", 1));
+			Assert.False(Enabled(game, "_executeButton/_btn"));
 		}
 
 		[Fact]
@@ -152,6 +159,18 @@ namespace GALTETOR.Tests
 			Assert.Equal(1, Inv[0].EquipmentCorrect);
 			game.Tap(Cell("_blacksmithPrefab(Clone)", 1));
 			Assert.False(Enabled(game, "_executeButton/_btn"));
+
+			Data.Gold += 1000;
+			Inv.Add(new InventoryItemModel(Project.Item[2]) { Curse = true });
+			Inv.Add(new InventoryItemModel(Project.Item[2]));
+			Inv[0].EquipItem(Data.PlayerModel);
+			game.Tap("_exerciseButton", Cell("_blacksmithPrefab(Clone)", 1), "_executeButton/_btn", "_alertView(Clone)/_okButton");
+			Assert.Null(game.Find(Cell("_blacksmithPrefab(Clone)", 3)));
+			game.Tap("_synthesisButton", Cell("_blacksmithPrefab(Clone)", 2), Cell("_blacksmithPrefab(Clone)", 1));
+			Assert.False(Enabled(game, "_executeButton/_btn"));
+			game.Tap("_synthesisButton", Cell("_blacksmithPrefab(Clone)", 1), Cell("_blacksmithPrefab(Clone)", 2), "_executeButton/_btn", "_alertView(Clone)/_okButton");
+			Assert.Equal(2, Inv.Count);
+			Assert.Null(game.Find(Cell("_blacksmithPrefab(Clone)", 2)));
 		}
 
 		[Fact]
@@ -163,6 +182,19 @@ namespace GALTETOR.Tests
 			game.Tap("_getOutButton", Cell("_storagePrefab(Clone)", 1), "_executeButton/_btn");
 			Assert.Empty(Data.Storage);
 			Assert.Equal(new[] { 0, 16 }, Inv.Select(x => x.Item.Id));
+
+			Inv.Add(new InventoryItemModel(Project.Item[26]) { Number = 5 });
+			Inv[2].EquipItem(Data.PlayerModel);
+			Data.Storage.Add(new InventoryItemModel(Project.Item[3]));
+			game.Tap("_leaveButton", Cell("_storagePrefab(Clone)", 1));
+			Assert.False(Enabled(game, "_executeButton/_btn"));
+			Project.Town.Storage.Number = 1;
+			game.Tap(Cell("_storagePrefab(Clone)", 2));
+			Assert.False(Enabled(game, "_executeButton/_btn"));
+			Project.System.MaxInventory = 3;
+			game.Tap("_getOutButton", "_storagePrefab(Clone)/_sortButton", Cell("_storagePrefab(Clone)", 1));
+			Assert.Null(game.Find(Cell("_storagePrefab(Clone)", 2)));
+			Assert.False(Enabled(game, "_executeButton/_btn"));
 		}
 
 		[Fact]

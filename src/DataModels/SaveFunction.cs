@@ -98,10 +98,10 @@ namespace GALTETOR.DataModels
         #region writeVersion
         
 		/// <summary>
-		/// Encrypted slot save. Without a slot it writes to the bare directory path, which is a
+		/// Encrypted slot save; a null slot writes to the bare directory path, which is a
 		/// directory, so the write fails and is only logged.
 		/// </summary>
-		public static void Write<T>(T data, int? slot = null) where T : class
+		public static void Write<T>(T data, int? slot) where T : class
 		{   
             string path = null;
             if (slot != null)

@@ -318,7 +318,7 @@ namespace GALTETOR.Play
 				// Upgrading always adds one, so a +2 item previews as "+3".
 				int modifiedCorrection = SelectedMainItem.EquipmentCorrect;
 				modifiedCorrection++;
-				_selectedResultItemLabel.text = "[FFFF00]" + SelectedMainItem.Item.Name + "+" + modifiedCorrection;
+				_selectedResultItemLabel.text = "[FFFF00]" + SelectedMainItem.Item.Name + (modifiedCorrection == 0 ? "" : modifiedCorrection.ToString("+#;-#;0"));
 
 				// 選択したら可能かどうかチェック
 				_executeButton.SetStateOnlyLabel(Settings.ExercisePrice <= PlayManager.PlayingData.Gold);
@@ -355,7 +355,9 @@ namespace GALTETOR.Play
                     }
 
 					// 選択したら可能かどうかチェック
-					_executeButton.SetStateOnlyLabel(Settings.SynthesisPrice <= PlayManager.PlayingData.Gold);
+					// An equipped sub item can't be merged away, as the shop won't sell one.
+					_executeButton.SetStateOnlyLabel(Settings.SynthesisPrice <= PlayManager.PlayingData.Gold &&
+						item.UniqueId != PlayManager.PlayingData.PlayerModel.EquippedWeaponId && item.UniqueId != PlayManager.PlayingData.PlayerModel.EquippedShieldId);
 				}
 			}
 
@@ -409,9 +411,9 @@ namespace GALTETOR.Play
 					// 錬成終了メッセージ
 					_messageLabel.text = string.Format(UILocalize.GetLocalizedString("Play_Blacksmith_Exercise_Done"), beforeName, SelectedMainItem.Name);
 
-					// This list applies no curse filter, unlike ChangeList, so cursed pieces also
-					// appear after an upgrade.
-					ShowItem(PlayManager.PlayingData.Inventory.Where(x => (x.Item.Type == ItemType.Weapon || x.Item.Type == ItemType.Shield)).ToList());
+					// Applies the same curse filter as ChangeList, so cursed pieces stay out after an
+					// upgrade.
+					ShowItem(PlayManager.PlayingData.Inventory.Where(x => (x.Item.Type == ItemType.Weapon || x.Item.Type == ItemType.Shield) && x.Curse == false).ToList());
 					ResetSelectedItemLabels();
 				}
 			}
@@ -435,7 +437,7 @@ namespace GALTETOR.Play
 					// 錬成終了メッセージ
 					_messageLabel.text = string.Format(UILocalize.GetLocalizedString("Play_Blacksmith_Synthesis_Done"), SelectedMainItem.Name);
 
-					ShowItem(PlayManager.PlayingData.Inventory.Where(x => (x.Item.Type == ItemType.Weapon || x.Item.Type == ItemType.Shield)).ToList());
+					ShowItem(PlayManager.PlayingData.Inventory.Where(x => (x.Item.Type == ItemType.Weapon || x.Item.Type == ItemType.Shield) && x.Curse == false).ToList());
 					ResetSelectedItemLabels();
 				}
 			}

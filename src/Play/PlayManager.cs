@@ -52,7 +52,7 @@ namespace GALTETOR.Play
 		    {
                 var g = new GameObject("ProjectData");
                 var project = g.AddComponent<ProjectData>();
-                project = Views.MainMenuView.SaveData;
+                project.SetFromJson(Views.MainMenuView.SaveData.DataToJson());
                 DontDestroyOnLoad(project);
 		    }
 

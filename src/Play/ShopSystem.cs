@@ -235,8 +235,8 @@ namespace GALTETOR.Play
             if (Action == ListAction.Buy)
             {
                 _priceLabel.text = (item.Item.Price*_priceRate) + " G";
-                // The execute button is disabled when gold is below the list price.
-                if (PlayManager.PlayingData.Gold < item.Item.Price) _executeButton.SetStateOnlyLabel(false);
+                // The execute button is disabled when gold is below the list price or the inventory is full.
+                if (PlayManager.PlayingData.Gold < item.Item.Price || PlayManager.PlayingData.Inventory.Count >= PlayManager.ProjectData.System.MaxInventory) _executeButton.SetStateOnlyLabel(false);
             }
             if (Action == ListAction.Sell)
             {

@@ -76,12 +76,13 @@ namespace GALTETOR.Play
             EventDelegate.Add(_getOutButton.onClick, () => ChangeList(StorageAction.GetOut));
             EventDelegate.Add(_leaveAndGetOutCancelButton.onClick, () => ChangeList(StorageAction.Close));
             EventDelegate.Add(_executeButton.OnClick, Execute);
-            // The sort always applies to the inventory, even while the storage list is shown.
+            // The sort applies to the list shown: the storage while withdrawing, else the inventory.
             EventDelegate.Add(_sortButton.onClick, () =>
             {
-                PlayManager.PlayingData.Inventory.Sort(
+                var items = Action == StorageAction.GetOut ? PlayManager.PlayingData.Storage : PlayManager.PlayingData.Inventory;
+                items.Sort(
                     (a, b) => InventoryItemModel.CompareItem(a, b));
-                ShowItem(PlayManager.PlayingData.Inventory);
+                ShowItem(items);
             });
         }
 
@@ -144,7 +145,7 @@ namespace GALTETOR.Play
                 EventDelegate.Add(itemCell.OnClick, () =>
                 {
                     // Unlike the shop, this handler sets the selection inline. It also re-enables
-                    // the button for items that are not equipped.
+                    // the button for items that may be moved.
                     SelectedItem = item;
                     _itemDescriptionLabel.text = item.Description;
                     foreach (var x in _allItemButton)
@@ -152,11 +153,13 @@ namespace GALTETOR.Play
                         x.Hilight(false);
                     }
                     itemCell.Hilight(true);
-                    // Equipped weapon, shield and accessory cannot be moved; arrows are not
-                    // checked.
+                    // Equipped weapon, shield and accessory cannot be moved, nor equipped arrows
+                    // deposited, and nothing goes into a full storage or inventory.
                     if (item.UniqueId.CompareTo(PlayManager.PlayingData.PlayerModel.EquippedWeaponId) == 0 ||
                         item.UniqueId.CompareTo(PlayManager.PlayingData.PlayerModel.EquippedShieldId) == 0 ||
-                        item.UniqueId.CompareTo(PlayManager.PlayingData.PlayerModel.EquippedAccessoryId) == 0)
+                        item.UniqueId.CompareTo(PlayManager.PlayingData.PlayerModel.EquippedAccessoryId) == 0 ||
+                        (Action == StorageAction.Leave && (item.UniqueId.CompareTo(PlayManager.PlayingData.PlayerModel.EquippedArrowId) == 0 || PlayManager.PlayingData.Storage.Count >= Settings.Number)) ||
+                        (Action == StorageAction.GetOut && PlayManager.PlayingData.Inventory.Count >= PlayManager.ProjectData.System.MaxInventory))
                     {
                         _executeButton.SetStateOnlyLabel(false);
                     }
