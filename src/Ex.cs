@@ -28,6 +28,7 @@ public static class Ex
     var provider = new RNGCryptoServiceProvider();
     var bytes = new byte[4];
     provider.GetBytes(bytes);
+    provider.Dispose();
     var seed = BitConverter.ToInt32(bytes, 0);
     var rand = new System.Random(seed);
     return rand;

@@ -255,7 +255,7 @@ public class UIJoystick : MonoBehaviour
 				_leftCursor.MakePixelPerfect();
 				direction = Direction.Left;
 			}
-			else if( 22.5 *-7 <= rotate && rotate < 22.5*-5 && distance > 60f)
+			else if( 22.5 *-7 <= rotate && rotate < 22.5*-5)
 			{
 				if(distance > 60f)
 				{
@@ -285,7 +285,7 @@ public class UIJoystick : MonoBehaviour
 				_downCursor.MakePixelPerfect();
 				direction = Direction.Down;
 			}
-			else if( -3 *22.5 <= rotate && rotate < -1 *22.5&& distance > 60f)
+			else if( -3 *22.5 <= rotate && rotate < -1 *22.5)
 			{
 				if(distance > 60f)
 				{

@@ -112,6 +112,11 @@ namespace GALTETOR.Tests
 			Assert.True(m.StairsPosition.Equal(new Position(6, 1)) && m.Items.Single().CurrentPosition.Equal(room) && m.Traps.Single().CurrentPosition.Equal(room));
 			Go(game, 0, 1);
 			Assert.True(m.CurrentPosition.Equal(new Position(1, 1)) && m.CurrentDirection == Direction.Up);
+			// Near the centre, a lower diagonal's sector splits between its two straight directions.
+			game.Hold("_directionPad", -20, -35, 0.02f);
+			Assert.Equal(Direction.Down, m.CurrentDirection);
+			game.Hold("_directionPad", 35, -20, 0.02f);
+			Assert.Equal(Direction.Right, m.CurrentDirection);
 			Face(game, 1, 0);
 			Assert.True(m.CurrentPosition.Equal(new Position(1, 1)) && m.CurrentDirection == Direction.Right);
 			Go(game, 1, 0, 2);
@@ -159,6 +164,26 @@ namespace GALTETOR.Tests
 			Assert.Equal(14 - 14 * 15 / 100, DungeonPlayModel.CurrentHp);
 			Assert.Equal("Hp  12/14", game.Label("_hpLabel"));
 			Assert.Equal("Game_Trap_Message\nGame_Trap_Damage", Log(game));
+		}
+
+		[Fact]
+		public void D5_AForgetMapTrapHidesTheStairsAndAPutItemAgain()
+		{
+			var game = Enter((p, d) => {
+				FloorModel f = Floor(Corridor);
+				f.DropTrap.Add(TrapType.ForgetMap); f.TrapCountPerFloor = 1;
+				d.DungeonFloors = new List<FloorModel> { Floor(Corridor), f };
+			}, 0);
+			// Tiles a tenth of the sheet wide, so a cell's tile can be read back from its UV.
+			var map = UnityEngine.Object.FindObjectOfType<DungeonMiniMap>();
+			map.tipSize = new Vector2(0.1f, 0.1f);
+			Go(game, 1, 0, 5);
+			game.Tap(Stairs(1));
+			game.Wait(6);
+			UseItem(game, 1, "_itemPutButton/_btn");
+			Go(game, 1, 0, 2);
+			Func<int, int> tile = x => (int)Math.Round((map.GetComponent<MeshFilter>().mesh.uv[(x * 3 + 1) * 4].x - 0.003f) / 0.1f);
+			Assert.Equal(new[] { 0, 0 }, new[] { tile(1), tile(6) });
 		}
 
 		[Fact]
@@ -280,6 +305,12 @@ namespace GALTETOR.Tests
 			Face(game, 1, 0);
 			game.Tap("_atkButton");
 			Assert.StartsWith("Game_Attack_Miss\nGame_Monster_Attack_Miss", Log(game));
+			// Slower than the hero (2 against 3), a monster is still missed now and then, by hand or
+			// arrow, and it misses too.
+			var slow = new MonsterModel { Agi = 2 };
+			Assert.InRange(Enumerable.Range(0, 1000).Count(i => Calculate.CalcDamageToMonster(Data.PlayerModel, slow).Miss), 15, 80);
+			Assert.InRange(Enumerable.Range(0, 1000).Count(i => Calculate.CalcArrowDamageToMonster(Data.PlayerModel, slow, new ItemModel()).Miss), 15, 80);
+			Assert.InRange(Enumerable.Range(0, 1000).Count(i => Calculate.CalcDamageToPlayer(Data.PlayerModel, slow).Miss), 20, 90);
 			UseItem(game, 1);
 			Assert.Equal(Inv[0].UniqueId, Data.PlayerModel.EquippedWeaponId);
 			while (Model.Monsters.Count > 0) game.Tap("_atkButton");
@@ -305,7 +336,12 @@ namespace GALTETOR.Tests
 			Assert.Equal(2, Inv[0].Number);
 			Assert.True(mons.CurrentHp < 100);
 			int hp = mons.CurrentHp;
-			UseItem(game, 2, "_itemThrowButton/_btn");
+			// A step pressed while the potion flies waits for the throw's turn.
+			game.Tap("_normalButton", Menu(1), Cell(2));
+			game.Find("_itemThrowButton/_btn").SendMessage("OnClick");
+			for (int i = 0; i < 3; i++) EngineLoop.Frame();
+			Go(game, 1, 0);
+			Assert.True(Model.CurrentPosition.Equal(new Position(1, 1)));
 			Assert.Single(Inv);
 			Assert.True(mons.CurrentHp < hp);
 			Assert.Empty(Model.Items);

@@ -31,10 +31,9 @@ namespace GALTETOR.DataModels
             // defence gives 40 * 0.9375^8, about 23.
             float calc = ap * Mathf.Pow(0.9375f, dp);
 
-            // Both operands of m.Agi / p.Agi are ints, so the ratio truncates before the float
-            // maths. Equal agility gives 1 and keeps the basic hit rate. A p.Agi of 0 throws
-            // DivideByZeroException.
-            float raised = 100f - (100f - Define.BasicHitRatePlayer) * (1f + m.Agi / p.Agi - 1f) / 2f;
+            // The agility ratio is taken in float, so a slower monster is still missed now and then.
+            // Equal agility gives 1, which halves the basic miss chance: 95 at a basic rate of 90.
+            float raised = 100f - (100f - Define.BasicHitRatePlayer) * (1f + (float)m.Agi / p.Agi - 1f) / 2f;
             // The roll runs from 1 to 100 inclusive and is compared against the hit chance in
             // percent.
             int hitrand = Ex.Random().Next(0, 100) + 1;
@@ -78,7 +77,7 @@ namespace GALTETOR.DataModels
 
             // This uses the raw p.Agi, not PlayerAgi, so gear agility has no effect on monster hit
             // chance.
-            float raised = 100f - (100f - Define.BasicHitRateMonster) * (1f + m.Agi / p.Agi - 1f) / 2f;
+            float raised = 100f - (100f - Define.BasicHitRateMonster) * (1f + (float)m.Agi / p.Agi - 1f) / 2f;
             int hitrand = Ex.Random().Next(0, 100) + 1;
 
             if (m.AttackType == AttackType.Magic)
@@ -137,7 +136,7 @@ namespace GALTETOR.DataModels
             }
             float calc = ap * Mathf.Pow(0.9375f, dp);
 
-            float raised = 100f - (100f - Define.BasicHitRatePlayer) * (1f + m.Agi / p.Agi - 1f) / 2f;
+            float raised = 100f - (100f - Define.BasicHitRatePlayer) * (1f + (float)m.Agi / p.Agi - 1f) / 2f;
             int hitrand = Ex.Random().Next(0, 100) + 1;
 
             // ミスか計算

@@ -1301,6 +1301,7 @@ namespace GALTETOR.Pages
 
       private IEnumerator ThrowItem(InventoryItemModel throwItem)
       {
+         DungeonModel.PassTurn = true;
          int reached = 0;
          var pos = new Position(DungeonModel.CurrentPosition);
          DungeonMonsterModel hitMons = Throwing(

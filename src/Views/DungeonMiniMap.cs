@@ -305,12 +305,13 @@ namespace GALTETOR.Views {
             }
 
             // Open cells holding an item show tile 5, and the stairs show tile 4 unless a boss is
-            // present. allReset skips both overrides, and the player tile 2 always stays on top.
+            // present or the cell is drawn hidden (tile 0). allReset skips both overrides, and the
+            // player tile 2 always stays on top.
             if (_itemsModel[x, y] == 1 && _passModel[x, y] == 1 && !allReset && xIndex != 2) {
                 xIndex = 5;
             }
             Position pos = new Position(x, y);
-            if (_stairPosition.Equal(pos) && !_boss && !allReset && xIndex != 2) {
+            if (_stairPosition.Equal(pos) && !_boss && !allReset && xIndex != 2 && xIndex != 0) {
                 xIndex = 4;
             }
 
@@ -451,8 +452,8 @@ namespace GALTETOR.Views {
                 for (int y = 0; y < screenSize.y; y++) {
                     // All cells are drawn hidden and closed, then only the player's room is
                     // reopened. The player tile is not drawn here.
-                    ChangePanel(x, y, 0, false);
                     _passModel[x, y] = 0;
+                    ChangePanel(x, y, 0, false);
                 }
             }
             OpenRoom(pos);

@@ -78,9 +78,9 @@ namespace GALTETOR.Views
             // Quads are added column by column, y inner, four vertices each; cell (2,1) in a 5-row
             // map starts at vertex (2*5+1)*4 = 44.
             int vertexIndex = (int)(x * screenSize.y + y) * 4;
-            uvs[vertexIndex] = new Vector2(xIndex * uvSize.x, yIndex * uvSize.y);
-            uvs[vertexIndex + 1] = new Vector2(xIndex * uvSize.x, yIndex * uvSize.y + uvSize.y);
-            uvs[vertexIndex + 2] = new Vector2(xIndex * uvSize.x + uvSize.x, yIndex * uvSize.y);
+            uvs[vertexIndex] = new Vector2(xIndex * uvSize.x + 0.003f, yIndex * uvSize.y + 0.004f);
+            uvs[vertexIndex + 1] = new Vector2(xIndex * uvSize.x + 0.003f, yIndex * uvSize.y + uvSize.y);
+            uvs[vertexIndex + 2] = new Vector2(xIndex * uvSize.x + uvSize.x, yIndex * uvSize.y + 0.004f);
             uvs[vertexIndex + 3] = new Vector2(xIndex * uvSize.x + uvSize.x, yIndex * uvSize.y + uvSize.y);
             mesh.uv = uvs;
         }

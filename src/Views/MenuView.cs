@@ -531,7 +531,7 @@ namespace GALTETOR.Views
         {
             if (SelectedItem.Curse)
             {
-                _itemTextLabel.text = string.Format(UILocalize.GetLocalizedString("Play_Dungeon_Take_Curse"), unrecognizedName);
+                _itemTextLabel.text = string.Format(UILocalize.GetLocalizedString("Play_Dungeon_Take_Curse"), SelectedItem.Name);
             }
 
             if (unrecognizedName != null)
