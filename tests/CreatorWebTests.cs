@@ -95,6 +95,9 @@ namespace GALTETOR.Tests
 			game.Tap("_creatorWebButton");
 			Assert.Equal(new[] { "Tower", "Ruins", "Desert", "Swamp", "Castle", "Lake" }, Titles(game));
 			Assert.Equal("1/2", game.Label("_pageCountLabel"));
+			CreatorWebAPIs.BaseURL = "http://127.0.0.1:1/";
+			game.Tap("_newPageButton");
+			CreatorWebAPIs.BaseURL = game.ServerUrl;
 			game.Tap("_newPageButton");
 			Assert.Equal(new[] { "Forest", "Cave" }, Titles(game).Skip(6));
 			Assert.Null(game.Find("_newPageButton"));
@@ -134,6 +137,9 @@ namespace GALTETOR.Tests
 		{
 			Game game = StartWithGames();
 			game.Tap("_creatorWebButton", "_productionItemPrefab(Clone)#1/_btn");
+			CreatorWebAPIs.BaseURL = Play.FailingServer(500);
+			game.Tap("_downloadButton", "_okButton");
+			CreatorWebAPIs.BaseURL = game.ServerUrl;
 			Assert.Equal(403, Send(game, "delete?rpg_id=8", new { id = CryptedFunction.EncryptString("ann") }).Item1);
 			Assert.Equal(200, Send(game, "delete?rpg_id=8", new { id = CryptedFunction.EncryptString("bob") }).Item1);
 			game.Tap("_downloadButton", "_okButton");

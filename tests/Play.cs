@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using GALTETOR.Host;
 using UnityEngine;
 using Xunit;
@@ -50,6 +53,31 @@ namespace GALTETOR.Tests
 			var next = new Game(Directory.GetCurrentDirectory());
 			next.Start();
 			return next;
+		}
+
+		/// <summary>
+		/// A server that answers every request with this status and a Keep-Alive header, as many
+		/// servers do; its URL.
+		/// </summary>
+		public static string FailingServer(int status)
+		{
+			var free = new TcpListener(IPAddress.Loopback, 0);
+			free.Start();
+			string url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
+			free.Stop();
+			var listener = new HttpListener();
+			listener.Prefixes.Add(url);
+			listener.Start();
+			new Thread(() => {
+				while (true)
+				{
+					HttpListenerResponse response = listener.GetContext().Response;
+					response.StatusCode = status;
+					response.AddHeader("Keep-Alive", "timeout=5, max=100");
+					response.Close();
+				}
+			}) { IsBackground = true }.Start();
+			return url;
 		}
 
 		public static void Tap(this Game game, params string[] names)

@@ -82,6 +82,9 @@ namespace GALTETOR.Tests
 			Buy(game, "ticket", 3);
 			game.Tap("StorePage(Clone)/_backButton", "_openSlot1Button/_postButton");
 			Assert.Equal("2", game.Label(Dialog + "/_ticketLabel"));
+			CreatorWebAPIs.BaseURL = Play.FailingServer(500);
+			Assert.Equal("Post_Server_Error", Post(game, "Cave", "Seven floors deep", "Ann"));
+			CreatorWebAPIs.BaseURL = game.ServerUrl;
 			Assert.Equal("Post_Done", Post(game, "Cave", "Seven floors deep", "Ann"));
 			Assert.Equal(1, TitlePage.UserProfile.PostTicket);
 			GetInfoResponse info = JsonReader.Deserialize<GetInfoResponse>(Get(game, "info?rpg_id=1"));

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using GALTETOR.Pages;
 using GALTETOR.Views;
@@ -69,6 +71,12 @@ namespace GALTETOR.Tests
 			Assert.NotNull(game.Find("_infoNoticeMark"));
 			game.Tap("_informationButton");
 			Assert.Equal("News", game.Label("_informationDialogPrefab(Clone)/_title"));
+			var printed = new StringWriter();
+			TextWriter stdout = Console.Out;
+			Console.SetOut(printed);
+			game.Touch(320, 568);
+			Console.SetOut(stdout);
+			Assert.DoesNotContain("OpenURL", printed.ToString());
 			game = Play.Restart(game);
 			game.Tap("_openSlot1Button/_button");
 			Assert.Null(game.Find("_infoNoticeMark"));

@@ -49,19 +49,19 @@ namespace GALTETOR.CreatorWeb
     }
 
     /// <summary>
-    /// On a request error the mini loading indicator is left showing.
+    /// On a request error the mini loading indicator closes and no texture is set.
     /// </summary>
     private IEnumerator GetScreenShot( int id, int num, ProductionListItemView tar )
     {
       var ss = CreatorWebAPIs.ScreenShot(id, num);
       var ld = tar.LoadingOnMini();
       yield return ss;
+      ld.Close();
 
       if ( ss.error == null )
       {
         var ss_data = JsonReader.Deserialize<GetScreenShotResponse>(ss.text);
         tar.SetTexture(ss_data.screenshot);
-        ld.Close();
       }
     }
 

@@ -77,7 +77,7 @@ namespace GALTETOR.CreatorWeb
       {
         int maxPage = ( _allCount.Value / 6 );
         if ( _allCount % 6 > 0 ) { maxPage++; }
-        if ( maxPage < _requestPageNumber + 1 ) { return; }
+        if ( maxPage <= _requestPageNumber + 1 ) { return; }
 
         _requestPageNumber++;
         StartCoroutine(GetPage());
@@ -188,6 +188,8 @@ namespace GALTETOR.CreatorWeb
       else
       {
         Debug.Log(www.error);
+        // The page was not loaded, so the next press asks for it again.
+        _requestPageNumber--;
       }
     }
 

@@ -62,8 +62,8 @@ namespace GALTETOR.DataModels {
 				}
 			}
 			
-			// A KEEP-ALIVE header forces 200 even when the status line said otherwise.
-			if (get.responseHeaders.ContainsKey("KEEP-ALIVE")) {
+			// A KEEP-ALIVE header counts as 200 only when no status line came.
+			if (HttpStatusCode == 0 && get.responseHeaders.ContainsKey("KEEP-ALIVE")) {
 				HttpStatusCode = 200;
 			}
 			

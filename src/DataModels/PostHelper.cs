@@ -40,8 +40,8 @@ namespace GALTETOR.DataModels {
 				}
 			}
 			
-			// Unrecognised status lines become 999; a KEEP-ALIVE header below overrides any result
-			// to 200.
+			// Unrecognised status lines become 999; a KEEP-ALIVE header below counts as 200 only
+			// when no status line came.
 			if (post.responseHeaders.ContainsKey("STATUS")) {
 				string s = post.responseHeaders["STATUS"];
 				
@@ -58,7 +58,7 @@ namespace GALTETOR.DataModels {
 				}
 			}
 			
-			if (post.responseHeaders.ContainsKey("KEEP-ALIVE")) {
+			if (HttpStatusCode == 0 && post.responseHeaders.ContainsKey("KEEP-ALIVE")) {
 				HttpStatusCode = 200;
 			}
 			

@@ -30,12 +30,15 @@ namespace GALTETOR.Views
 
 		private void Update()
 		{
-			// Any left press resolves the URL under the last touch point and hands the result
-			// straight to OpenURL, even when the press did not land on a link.
+			// Any left press resolves the URL under the last touch point; it is opened only when
+			// the press landed on a link.
 			if (Input.GetMouseButtonDown(0))
 			{
 				var linkText = _text.GetUrlAtPosition(UICamera.lastWorldPosition);
-				Application.OpenURL(linkText);
+				if (!string.IsNullOrEmpty(linkText))
+				{
+					Application.OpenURL(linkText);
+				}
 			}
 		}
 	}

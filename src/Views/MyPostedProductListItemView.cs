@@ -128,13 +128,13 @@ namespace GALTETOR.Views
             // Raised depth keeps the loading indicator drawn above the item's other widgets.
             ld.GetComponent<UIPanel>().depth = 120;
             yield return ss;
+            ld.Close();
+            // On error no texture is set.
             if (ss.error == null)
             {
                 var ss_data = JsonFx.Json.JsonReader.Deserialize<GetScreenShotResponse>(ss.text);
                 Screenshot1 = ss_data.screenshot;
                 _screenShot.SetTexture(ss_data.screenshot);
-                // On error the loading indicator stays open and no texture is set.
-                ld.Close();
             }
         }
 

@@ -178,11 +178,11 @@ namespace GALTETOR.Views
             // Raised depth keeps the loading indicator drawn above the screenshot.
             ld.GetComponent<UIPanel>().depth = 120;
             yield return ss;
+            ld.Close();
             if (ss.error == null)
             {
                 var ss_data = JsonFx.Json.JsonReader.Deserialize<GetScreenShotResponse>(ss.text);
                 tar.SetTexture(ss_data.screenshot);
-                ld.Close();
                 if (num == 1)
                 {
                     // Only the first screenshot is kept, for sharing and for the downloaded-list

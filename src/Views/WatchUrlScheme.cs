@@ -62,8 +62,9 @@ namespace GALTETOR.Views
                 {
                     string query = CustomUrlSchemeAndroid.GetLaunchedUrlQuery();
                     query = query.Replace("://", string.Empty);
-                    // Drops the first three characters of the query before the id.
-                    string idStr = query.Substring(3);
+                    // Drops the first three characters of the query before the id; a shorter query
+                    // gives an empty id.
+                    string idStr = query.Length >= 3 ? query.Substring(3) : string.Empty;
                     
                     // Both branches pass the same text; an invalid id is rejected later in
                     // GetIdFromString.
@@ -74,7 +75,7 @@ namespace GALTETOR.Views
                     }
                     else
                     {
-                        this.StartCoroutine(this.GetIdFromString(query.Substring(3)));
+                        this.StartCoroutine(this.GetIdFromString(idStr));
                     }
                 }
             }
