@@ -10,7 +10,7 @@ public static class UISpriteExtensions
   public static UISprite CreateMaskSprite( this UISprite origin, GameObject root )
   {
     var sp = NGUITools.AddChild(origin.transform.parent.gameObject, origin.gameObject).GetComponent<UISprite>();
-    var atlas = NGUITools.AddChild(sp.atlas.gameObject, root).GetComponent<UIAtlas>();
+    var atlas = NGUITools.AddChild(root, sp.atlas.gameObject).GetComponent<UIAtlas>();
 
     // Copy the material so the shared atlas material is not altered.
     var mat = new Material(atlas.spriteMaterial);

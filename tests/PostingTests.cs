@@ -178,7 +178,12 @@ namespace GALTETOR.Tests
 
 			game.Tap("UI Root/AlertView(Clone)/_okButton");
 			Buy(game, "pro", 1);
+			string photo = LCPhotoSelector.SourceImage;
+			LCPhotoSelector.SourceImage = photo + ".gone";
 			game.Tap("StorePage(Clone)/_backButton", Dialog + "/_ssButton2/_button");
+			Assert.Equal("Image_Picker_Failed", game.Label("UI Root/AlertView(Clone)/_textLabel"));
+			LCPhotoSelector.SourceImage = photo;
+			game.Tap("UI Root/AlertView(Clone)/_okButton", Dialog + "/_ssButton2/_button");
 			Assert.Equal(10, game.Find(Dialog + "/_ssButton2/_texture").GetComponent<UITexture>().mainTexture.height);
 			Assert.Equal("Post_Done", Post(game, "Cave", "Seven floors deep", "Ann"));
 			string shot = JsonReader.Deserialize<GetScreenShotResponse>(Get(game, "screenshot?rpg_id=1&number=2")).screenshot;

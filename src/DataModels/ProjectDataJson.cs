@@ -28,10 +28,8 @@ namespace GALTETOR.DataModels
         public void DefaultProject (bool empty = false)
         {
 			var date = DateTime.UtcNow;
-			// The "tt" specifier inserts the AM/PM designator with a 12-hour "hh", so the stamp
-			// depends on the current culture and does not sort as a 24-hour time would; the value
-			// is in UTC.
-			this.CreateDate = date.ToString("yyyyMMddtthhmmssfff");
+			// A 24-hour stamp in UTC, so morning and afternoon times never collide.
+			this.CreateDate = date.ToString("yyyyMMddHHmmssfff");
 
 			// キャラクターのメニュー展開
 			Character = new CharacterModel()

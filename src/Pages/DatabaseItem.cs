@@ -419,8 +419,8 @@ namespace GALTETOR.Pages
             _itemIconView.MakeItem(model.IconId);
             // This fixed local position places the icon inside its container.
             _itemIconView.transform.localPosition = new Vector2(126f, -100f);
-            // When the item has no effect, the sample is left as it is and keeps playing the
-            // previous item's effect.
+            // When the item has no effect, the sample is hidden so the previous item's effect stops.
+            _effectSample.gameObject.SetActive(CurrentModel.EffectId.HasValue);
             if (CurrentModel.EffectId.HasValue)
             {
                 _effectSample.PlayOnCenter(EffectIdList.GetEffect(CurrentModel.EffectId.Value), true);

@@ -37,9 +37,13 @@ namespace GALTETOR.Pages
         public Coroutine PlaySimpleHelp(string key)
         {
             // An already visited key returns a coroutine that ends at once, so callers can still
-            // yield on the result.
+            // yield on the result; the manager and its EventManager go at once too.
             if (IsVisited(key))
+            {
+                Destroy(_eventManager.gameObject);
+                Destroy(gameObject);
                 return StartCoroutine(NullCoroutine());
+            }
 
             //show tap collider
             TweenAlpha.Begin(_tapColliderPanel.gameObject,0.0f, 1.0f);

@@ -63,7 +63,7 @@ namespace GALTETOR.Views {
 					int Y = tapY / 134;
 					
 					// Taps outside the 4 by 6 grid are ignored.
-					if (0 <= X && X < 4 && 0 <= Y && Y < 6) {
+					if (0 <= tapX && X < 4 && 0 <= tapY && Y < 6) {
 						SetCursorPosition(X, Y);
 						// Rows count up from the bottom, so flip them: X=2,Y=5 gives id 2, and
 						// X=0,Y=0 gives id 20.

@@ -57,6 +57,7 @@ namespace GALTETOR.Views
               www.Dispose();
             }
           }
+          break;
         }
         yield return null;
       }

@@ -40,9 +40,9 @@ namespace GALTETOR.Views {
 		
 		void Awake(){
 			this._closeColider.onClick.Add(new EventDelegate(delegate {
-				if(this.onFinished != null){
-					// CurrentIndex is set only once centering has finished, so tapping close
-					// before any centering would throw on .Value.
+				if(this.onFinished != null && this.CurrentIndex.HasValue){
+					// CurrentIndex is set only once centering has finished, so a close before any
+					// centering reports nothing.
 					this.onFinished(this.CurrentText, this.CurrentIndex.Value);
 				}
 				this.FadeClose();

@@ -1,6 +1,7 @@
 // Stand-in for the LCPhotoSelector photo-picker plug-in: there is no photo library; the picked
 // photo is the image file named by SourceImage (the host's --photo option). Start copies it to the
-// cache path it is given; with no file named the pick counts as cancelled.
+// cache path it is given; with no file named the pick counts as cancelled, and a named file that is
+// not there finishes the pick without a cache file, as a device's picker can.
 using System.IO;
 
 public static class LCPhotoSelector
@@ -15,9 +16,9 @@ public static class LCPhotoSelector
 	public static bool Start(string cachePath)
 	{
 		_finished = true;
-		_cancelled = string.IsNullOrEmpty(SourceImage) || !File.Exists(SourceImage);
+		_cancelled = string.IsNullOrEmpty(SourceImage);
 		_created = false;
-		if (!_cancelled)
+		if (!_cancelled && File.Exists(SourceImage))
 		{
 			File.Copy(SourceImage, cachePath, true);
 			_created = true;
