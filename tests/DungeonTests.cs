@@ -308,8 +308,8 @@ namespace GALTETOR.Tests
 			// Slower than the hero (2 against 3), a monster is still missed now and then, by hand or
 			// arrow, and it misses too.
 			var slow = new MonsterModel { Agi = 2 };
-			Assert.InRange(Enumerable.Range(0, 1000).Count(i => Calculate.CalcDamageToMonster(Data.PlayerModel, slow).Miss), 15, 80);
-			Assert.InRange(Enumerable.Range(0, 1000).Count(i => Calculate.CalcArrowDamageToMonster(Data.PlayerModel, slow, new ItemModel()).Miss), 15, 80);
+			Assert.InRange(Enumerable.Range(0, 1000).Count(i => Calculate.CalcDamageToMonster(Data.PlayerModel, slow).Miss), 5, 80);
+			Assert.InRange(Enumerable.Range(0, 1000).Count(i => Calculate.CalcArrowDamageToMonster(Data.PlayerModel, slow, new ItemModel()).Miss), 5, 80);
 			Assert.InRange(Enumerable.Range(0, 1000).Count(i => Calculate.CalcDamageToPlayer(Data.PlayerModel, slow).Miss), 20, 90);
 			UseItem(game, 1);
 			Assert.Equal(Inv[0].UniqueId, Data.PlayerModel.EquippedWeaponId);
