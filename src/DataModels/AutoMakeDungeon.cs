@@ -90,7 +90,7 @@ namespace GALTETOR.DataModels
 			int seed = Environment.TickCount;
 
 			// ランダムで部屋を作る
-			int roomCreateNum = Ex.Random ().Next (roomsMin, roomsMax);
+			int roomCreateNum = Ex.Random ().Next (roomsMin, roomsMax + 1);
 
 			// 部屋を作る四角形の座標割り当て
 			var rects = new List<int> ();
@@ -398,6 +398,7 @@ namespace GALTETOR.DataModels
 					var centerY = (tt.StartY + tt.EndY) / 2;
 
 					var otherMagni = areaWidth * areaHeight;
+					RoomInfo nearest = null;
 					foreach (var other in otherList) {
 						var oo = roomInfo.First (x => x.RoomNumber == other);
 						var ooCenterX = (oo.StartX + oo.EndX) / 2;
@@ -409,7 +410,7 @@ namespace GALTETOR.DataModels
 
 						if (result < otherMagni) {
 							otherMagni = result;
-							otherFirst = oo;
+							nearest = oo;
 						}
 					}
 
@@ -417,6 +418,7 @@ namespace GALTETOR.DataModels
 					if (otherMagni < magni) {
 						magni = otherMagni;
 						first = tt;
+						otherFirst = nearest;
 					}
 				}
 

@@ -245,7 +245,6 @@ namespace GALTETOR.Pages
     }
 
 
-    private bool _create = false;
     // 別画面開いて作成。
     private void CreateFloors()
     {
@@ -257,12 +256,12 @@ namespace GALTETOR.Pages
       var d = this.Create<AutoMakeFloorDialog>(_createInitialFloorsDialog);
       d.Set(CurrentModel);
       d.CreateNumber = floorNum;
-      // Generation replaces the floor list as a whole. _create then makes SaveIterator skip its
-      // own add and trim steps, since the generated list already matches the requested count.
+      // Generation replaces the floor list as a whole, and FloorCount follows it, so SaveIterator
+      // adds or trims floors only when the floor count field differs from the generated count.
       d.onFinishCreate += (r) =>
       {
-        _create = true;
         CurrentModel.DungeonFloors = r.Model;
+        CurrentModel.FloorCount = r.Model.Count;
         CurrentModel.MakeMode = r.Mode;
         CurrentModel.RoomNumMin = r.RoomNumMin;
         CurrentModel.RoomNumMax = r.RoomNumMax;
@@ -300,7 +299,7 @@ namespace GALTETOR.Pages
       }
 
       // 生成後の変更で床を減らす場合。データ削除
-      if (CurrentModel.FloorCount > int.Parse(_floorsInput.Text) && !_create)
+      if (CurrentModel.FloorCount > int.Parse(_floorsInput.Text))
       {
         // Trimming discards floor data, so it needs confirmation. On cancel nothing is saved and
         // the screen stays open.
@@ -322,7 +321,7 @@ namespace GALTETOR.Pages
       }
 
       // 生成後の変更で床を増やす場合
-      if (CurrentModel.FloorCount < int.Parse(_floorsInput.Text) && !_create)
+      if (CurrentModel.FloorCount < int.Parse(_floorsInput.Text))
       {
         // For example, going from 10 to 13 floors gives addNum = 3. CountOrigin = 10 lets the new
         // floors continue after the existing ones.
@@ -407,8 +406,8 @@ namespace GALTETOR.Pages
     private void DelMonster()
     {
       if (_monsterSelected.Current == null) return;
-      // The row index is read from the id-sorted list that RefreshMonsterTables leaves behind.
-      var monster = SelectedMonster[_monsterSelected.Current.Value];
+      // The row index counts the selected table's rows: the selected monsters in SaveData order.
+      var monster = MainMenuView.SaveData.Monster.Where(x => SelectedMonster.Any(y => y == x.Id)).ElementAt(_monsterSelected.Current.Value).Id;
       SelectedMonster.Remove(monster);
       RefreshMonsterTables();
     }
@@ -444,8 +443,8 @@ namespace GALTETOR.Pages
     private void DelItem()
     {
       if (_itemSelected.Current == null) return;
-      // The row index is read from the id-sorted list that RefreshItemTables leaves behind.
-      var item = SelectedItem[_itemSelected.Current.Value];
+      // The row index counts the selected table's rows: the selected items in SaveData order.
+      var item = MainMenuView.SaveData.Item.Where(x => SelectedItem.Any(y => y == x.Id)).ElementAt(_itemSelected.Current.Value).Id;
       SelectedItem.Remove(item);
       RefreshItemTables();
     }

@@ -117,8 +117,8 @@ namespace GALTETOR.Pages
                 float duration = 0.32f;
                 TweenPosition.Begin(_dungeonListView.gameObject, duration, new Vector2(-640, 0));
                 TweenPosition.Begin(_floorListView.gameObject, duration, new Vector2(0, 0));
-                // A back handler is added each time the floor list is opened, so handlers build up
-                // in onBack.
+                // The back handler replaces the one added when the floor list was last opened.
+                _floorListView.onBack.Clear();
                 EventDelegate.Add(_floorListView.onBack, () =>
                 {
                     TweenPosition.Begin(_dungeonListView.gameObject, duration, new Vector2(0, 0));

@@ -192,13 +192,12 @@ namespace GALTETOR.Views
 			Loading ld = null;
 			if (al.Response == m)
 			{
-				// int.Parse throws on empty or non-numeric text, ending the coroutine before the
-				// loading view opens.
-				int roomNumMin = int.Parse(_roomNumberMin.Text);
-				int roomNumMax = int.Parse(_roomNumberMax.Text);
+				// Empty or non-numeric text reads as 0, which the check below rejects.
+				int.TryParse(_roomNumberMin.Text, out int roomNumMin);
+				int.TryParse(_roomNumberMax.Text, out int roomNumMax);
 
-				int roomSizeMin = int.Parse(_roomSizeMin.Text);
-				int roomSizeMax = int.Parse(_roomSizeMax.Text);
+				int.TryParse(_roomSizeMin.Text, out int roomSizeMin);
+				int.TryParse(_roomSizeMax.Text, out int roomSizeMax);
 
 				List<FloorModel> models = new List<FloorModel>();
 
@@ -311,21 +310,23 @@ namespace GALTETOR.Views
 
 		private void SettingSave()
 		{
+			// A room field that is empty or not a number keeps its last value.
+			int n;
 			if (CreateTarget == CreateTarget.Dungeon)
 			{
-				CurrentModel.RoomNumMin = int.Parse(_roomNumberMin.Text);
-				CurrentModel.RoomNumMax = int.Parse(_roomNumberMax.Text);
-				CurrentModel.RoomSizeMin = int.Parse(_roomSizeMin.Text);
-				CurrentModel.RoomSizeMax = int.Parse(_roomSizeMax.Text);
+				if (int.TryParse(_roomNumberMin.Text, out n)) CurrentModel.RoomNumMin = n;
+				if (int.TryParse(_roomNumberMax.Text, out n)) CurrentModel.RoomNumMax = n;
+				if (int.TryParse(_roomSizeMin.Text, out n)) CurrentModel.RoomSizeMin = n;
+				if (int.TryParse(_roomSizeMax.Text, out n)) CurrentModel.RoomSizeMax = n;
 				CurrentModel.TileFloorsMake = _floorTiltButton.value;
 				CurrentModel.DungeonTheme = _dungeonThemeNum;
 			}
 			else if (CreateTarget == CreateTarget.Single)
 			{
-				CurrentFloorModel.RoomNumMin = int.Parse(_roomNumberMin.Text);
-				CurrentFloorModel.RoomNumMax = int.Parse(_roomNumberMax.Text);
-				CurrentFloorModel.RoomSizeMin = int.Parse(_roomSizeMin.Text);
-				CurrentFloorModel.RoomSizeMax = int.Parse(_roomSizeMax.Text);
+				if (int.TryParse(_roomNumberMin.Text, out n)) CurrentFloorModel.RoomNumMin = n;
+				if (int.TryParse(_roomNumberMax.Text, out n)) CurrentFloorModel.RoomNumMax = n;
+				if (int.TryParse(_roomSizeMin.Text, out n)) CurrentFloorModel.RoomSizeMin = n;
+				if (int.TryParse(_roomSizeMax.Text, out n)) CurrentFloorModel.RoomSizeMax = n;
 				CurrentFloorModel.DungeonTheme = _dungeonThemeNum;
 			}
 

@@ -47,6 +47,7 @@ namespace GALTETOR.Views
         [SerializeField] private RadioButtonGroup _bgmRadioButton;
         [SerializeField] private ButtonWithLabel _bgmSelect;
         [SerializeField] private GameObject _bgmSelectPrefab;
+        private int? OriginalBgmNumber;
 
         public void SetData(FloorModel m)
         {
@@ -81,6 +82,7 @@ namespace GALTETOR.Views
             EventDelegate.Add(_DelTrapButton.onClick, DelTrap);
 
             // BGM
+            OriginalBgmNumber = m.BgmNumber;
             if (m.BgmNumber.HasValue)
             {
                 // BgmNumber is used directly as an index into BgmList, so it must lie within that
@@ -99,22 +101,24 @@ namespace GALTETOR.Views
         }
 
         /// <summary>
-        /// int.Parse throws on empty or non-numeric text, so an unparsed count or probability
-        /// aborts Accept before onFinishEdit runs, with earlier fields already written.
+        /// An empty or non-numeric count or probability makes Accept write nothing and keep the
+        /// panel open.
         /// </summary>
         private bool Save()
         {
+            int trapCount, itemCount, probability;
+            if (!int.TryParse(_trapCountInput.Text, out trapCount) || !int.TryParse(_itemCountInput.Text, out itemCount) || !int.TryParse(_monsterHouseProbability.Text, out probability)) return false;
             CurrentModel.Name = _dungeonNameInput.Text;
             CurrentModel.DropItemIds = SelectedItem;
             CurrentModel.SpawnMonsterIds = SelectedMonster;
             CurrentModel.DropTrap = SelectedTrap;
-            CurrentModel.TrapCountPerFloor = int.Parse(_trapCountInput.Text);
-            CurrentModel.ItemCountPerFloor = int.Parse(_itemCountInput.Text);
+            CurrentModel.TrapCountPerFloor = trapCount;
+            CurrentModel.ItemCountPerFloor = itemCount;
             CurrentModel.Boss = _bossButton.value;
             // A chosen track is written to the model directly by the selection dialog, so only the
             // "none" choice needs handling here.
             if (_bgmRadioButton.Current == 0) CurrentModel.BgmNumber = null;
-            CurrentModel.MonsterHouseProbability = int.Parse(_monsterHouseProbability.Text);
+            CurrentModel.MonsterHouseProbability = probability;
             return true;
         }
 
@@ -158,6 +162,8 @@ namespace GALTETOR.Views
 
         private void Revert()
         {
+            // The BGM choice is written to the model as it is made, so Revert puts it back.
+            CurrentModel.BgmNumber = OriginalBgmNumber;
             Close();
         }
 
@@ -181,9 +187,9 @@ namespace GALTETOR.Views
         {
             if (!_monsterSelected.Current.HasValue)
                 return;
-            // The selected table index is treated as an index into SelectedMonster. This only
-            // matches because both are ordered the same way after a refresh.
-            var ele = SelectedMonster.ElementAt(_monsterSelected.Current.Value);
+            // The row index counts the selected table's rows: the selected monsters in save-data
+            // order, each once, as RefreshMonsterTables lists them.
+            var ele = MainMenuView.SaveData.Monster.Where(x => SelectedMonster.Any(y => y == x.Id)).ElementAt(_monsterSelected.Current.Value).Id;
             SelectedMonster.Remove(ele);
             RefreshMonsterTables();
         }
@@ -221,7 +227,7 @@ namespace GALTETOR.Views
         {
             if (!_itemSelected.Current.HasValue)
                 return;
-            var ele = SelectedItem.ElementAt(_itemSelected.Current.Value);
+            var ele = MainMenuView.SaveData.Item.Where(x => SelectedItem.Any(y => y == x.Id)).ElementAt(_itemSelected.Current.Value).Id;
             SelectedItem.Remove(ele);
             RefreshItemTables();
         }

@@ -67,7 +67,7 @@ namespace GALTETOR.Views
                     int X = tapX / 150;
                     int Y = tapY / 134;
 
-                    if (0 <= X && X < 4 && 0 <= Y && Y < 6)
+                    if (0 <= tapX && X < 4 && 0 <= tapY && Y < 6)
                     {
                         SetCursorPosition(X, Y);
                         // Ids count from 1, four per row, with row 5 holding ids 1 to 4; for
