@@ -62,7 +62,7 @@ namespace GALTETOR.Views
                     int X = tapX / 72;
                     int Y = tapY / 66;
                     // A tap outside the grid ends the coroutine, so later taps are ignored.
-                    if (!(0 <= X && X < 8) || !(0 <= Y && Y < 11))
+                    if (!(0 <= tapX && X < 8) || !(0 <= tapY && Y < 11))
                     {
                         yield break;
                     }
