@@ -80,15 +80,6 @@ namespace GALTETOR.DataModels
 			int areaWidth = sizeMax + 4;
 			int areaHeight = sizeMax + 4;
 
-			// 部屋サイズの最小値・最大値を求める
-			int sizeWidthMin = sizeMin;
-			int sizeWidthMax = sizeMax;
-			int sizeHeightMin = sizeMin;
-			int sizeHeightMax = sizeMax;
-
-			//乱数の初期化
-			int seed = Environment.TickCount;
-
 			// ランダムで部屋を作る
 			int roomCreateNum = Ex.Random ().Next (roomsMin, roomsMax + 1);
 
@@ -99,10 +90,7 @@ namespace GALTETOR.DataModels
 			}
 			// Shuffle the cell numbers, keep roomCreateNum of them, then sort them again so that
 			// later Contains checks and loops see the chosen cells in ascending order.
-			var makeRoomRects = rects.Select (x => new {x}).OrderBy (i => Guid.NewGuid ()).Take (roomCreateNum).Select (x =>
-				{
-					return new {x = x.x};
-				}).OrderBy (x => x.x).Select (x => x.x);
+			var makeRoomRects = rects.OrderBy (i => Guid.NewGuid ()).Take (roomCreateNum).OrderBy (x => x);
 
 			var list = makeRoomRects.ToList ();
 
@@ -136,18 +124,18 @@ namespace GALTETOR.DataModels
 					int height = Ex.Random ().Next (areaHeight / 3, areaHeight - 4);
 
 					//下限上限の設定（デバック用）
-					if (width < sizeWidthMin) {
-						width = sizeWidthMin;
+					if (width < sizeMin) {
+						width = sizeMin;
 					}
-					if (width > sizeWidthMax) {
-						width = sizeWidthMax;
+					if (width > sizeMax) {
+						width = sizeMax;
 					}
-					if (height < sizeHeightMin) {
+					if (height < sizeMin) {
 
-						height = sizeHeightMin;
+						height = sizeMin;
 					}
-					if (height > sizeHeightMax) {
-						height = sizeHeightMax;
+					if (height > sizeMax) {
+						height = sizeMax;
 					}
 					//開始X位置
 					int startX = Ex.Random ().Next (1, areaWidth - width - 2);
@@ -368,9 +356,7 @@ namespace GALTETOR.DataModels
 				SearchRoom (room, roomInfo, null, rectX);
 				if (friends.Count > 0) {
 					checkAll.AddRange (friends);
-					friends = friends.Select (x => new {
-					x
-				}).OrderBy (x => x.x).Select (x => x.x).ToList ();
+					friends = friends.OrderBy (x => x).ToList ();
 					resultRooms.Add (friends);
 				} else {
 					continue;
@@ -388,36 +374,36 @@ namespace GALTETOR.DataModels
 				var otherList = resultRooms.ElementAt (i + 1);
 
 				//どれとどれを繋げるのか
-				var magni = areaWidth * areaHeight;//回数の最大値を決める
+				var minDistance = areaWidth * areaHeight;//回数の最大値を決める
 				RoomInfo first = null;
 				RoomInfo otherFirst = null;
 
-				foreach (var room in currentList) {
-					var tt = roomInfo.First (x => x.RoomNumber == room);
-					var centerX = (tt.StartX + tt.EndX) / 2;
-					var centerY = (tt.StartY + tt.EndY) / 2;
+				foreach (var roomNumber in currentList) {
+					var room = roomInfo.First (x => x.RoomNumber == roomNumber);
+					var centerX = (room.StartX + room.EndX) / 2;
+					var centerY = (room.StartY + room.EndY) / 2;
 
-					var otherMagni = areaWidth * areaHeight;
+					var nearestDistance = areaWidth * areaHeight;
 					RoomInfo nearest = null;
-					foreach (var other in otherList) {
-						var oo = roomInfo.First (x => x.RoomNumber == other);
-						var ooCenterX = (oo.StartX + oo.EndX) / 2;
-						var ooCenterY = (oo.StartY + oo.EndY) / 2;
+					foreach (var otherNumber in otherList) {
+						var candidate = roomInfo.First (x => x.RoomNumber == otherNumber);
+						var candidateCenterX = (candidate.StartX + candidate.EndX) / 2;
+						var candidateCenterY = (candidate.StartY + candidate.EndY) / 2;
 
 						//各部屋の間には存在する
 						// ルートを繋げる！
-						var result = (int)Math.Sqrt (Math.Pow (ooCenterX - centerX, 2) + Math.Pow (ooCenterY - centerY, 2));
+						var distance = (int)Math.Sqrt (Math.Pow (candidateCenterX - centerX, 2) + Math.Pow (candidateCenterY - centerY, 2));
 
-						if (result < otherMagni) {
-							otherMagni = result;
-							nearest = oo;
+						if (distance < nearestDistance) {
+							nearestDistance = distance;
+							nearest = candidate;
 						}
 					}
 
 
-					if (otherMagni < magni) {
-						magni = otherMagni;
-						first = tt;
+					if (nearestDistance < minDistance) {
+						minDistance = nearestDistance;
+						first = room;
 						otherFirst = nearest;
 					}
 				}
@@ -505,25 +491,25 @@ namespace GALTETOR.DataModels
 			initialY = (areaHeight * rectY) - initialY;
 
 			// オブジェクト情報
-			var oArrayInt = new int[rectX * areaWidth, rectY * areaHeight];
+			var objectMap = new int[rectX * areaWidth, rectY * areaHeight];
 
 			// The monster room is a different room from the start room whenever more than one room
 			// exists. Otherwise it falls back to the start room.
-			var unhouse = roomInfo.Where (x => x.Empty == false && x != initRoom) as IEnumerable<RoomInfo>;
+			var otherRooms = roomInfo.Where (x => x.Empty == false && x != initRoom);
 
-			RoomInfo mHouse = null;
+			RoomInfo monsterRoom = null;
 
-			if (unhouse != null && unhouse.Count () > 0) {
-				mHouse = unhouse.OrderBy (x => Guid.NewGuid ()).ElementAt (0);
+			if (otherRooms != null && otherRooms.Count () > 0) {
+				monsterRoom = otherRooms.OrderBy (x => Guid.NewGuid ()).ElementAt (0);
 
 			} else {
-				mHouse = roomInfo.Where (x => x.Empty == false).OrderBy (x => Guid.NewGuid ()).ElementAt (0);
+				monsterRoom = roomInfo.Where (x => x.Empty == false).OrderBy (x => Guid.NewGuid ()).ElementAt (0);
 			}
-			var mX = Ex.Random ().Next (mHouse.StartX + 1, mHouse.EndX);
-			var mY = Ex.Random ().Next (mHouse.StartY + 1, mHouse.EndY);
+			var monsterX = Ex.Random ().Next (monsterRoom.StartX + 1, monsterRoom.EndX);
+			var monsterY = Ex.Random ().Next (monsterRoom.StartY + 1, monsterRoom.EndY);
 
 			// 1 in the object layer marks the monster spot. All other tiles stay 0.
-			oArrayInt[mX, mY] = 1;
+			objectMap[monsterX, monsterY] = 1;
 			
 			//変数
 			var stringMap = string.Empty;  //マップ
@@ -535,7 +521,7 @@ namespace GALTETOR.DataModels
 				var objLine = string.Empty;
 				for (int arx = 0; arx < rectX * areaWidth; arx++) {
 					line += "," + map[arx, ary];
-					objLine += "," + oArrayInt[arx, ary];
+					objLine += "," + objectMap[arx, ary];
 				}
 				//csvを作成
 				line = line.Remove (0,1);
@@ -548,7 +534,7 @@ namespace GALTETOR.DataModels
 			stringMap = stringMap.Remove (0,1);
 			stringObj = stringObj.Remove (0,1);
 			
-			var model = new FloorModel () {
+			return new FloorModel () {
 				Map = stringMap,
 				Object = stringObj,
 				InitialPosition = new Position(initialX, initialY),
@@ -560,8 +546,6 @@ namespace GALTETOR.DataModels
 				FloorHeight = rectY * areaHeight,
 				RoomInfos = roomInfo
 			};
-			
-			return model;
 		}
 
 		/// <summary>
