@@ -33,7 +33,7 @@ namespace GALTETOR.DataModels
 
             // The agility ratio is taken in float, so a slower monster is still missed now and then.
             // Equal agility gives 1, which halves the basic miss chance: 95 at a basic rate of 90.
-            float raised = 100f - (100f - Define.BasicHitRatePlayer) * (1f + (float)m.Agi / p.Agi - 1f) / 2f;
+            float hitRate = 100f - (100f - Define.BasicHitRatePlayer) * (1f + (float)m.Agi / p.Agi - 1f) / 2f;
             // The roll runs from 1 to 100 inclusive and is compared against the hit chance in
             // percent.
             int hitrand = Ex.Random().Next(0, 100) + 1;
@@ -44,7 +44,7 @@ namespace GALTETOR.DataModels
                 hitrand = 0;
             }
 
-            if (hitrand > raised)
+            if (hitrand > hitRate)
             {
                 return new CalcDamageResult(0, false, true);
             }
@@ -77,7 +77,7 @@ namespace GALTETOR.DataModels
 
             // This uses the raw p.Agi, not PlayerAgi, so gear agility has no effect on monster hit
             // chance.
-            float raised = 100f - (100f - Define.BasicHitRateMonster) * (1f + (float)m.Agi / p.Agi - 1f) / 2f;
+            float hitRate = 100f - (100f - Define.BasicHitRateMonster) * (1f + (float)m.Agi / p.Agi - 1f) / 2f;
             int hitrand = Ex.Random().Next(0, 100) + 1;
 
             if (m.AttackType == AttackType.Magic)
@@ -86,7 +86,7 @@ namespace GALTETOR.DataModels
                 hitrand = 0;
             }
 
-            if (hitrand > raised)
+            if (hitrand > hitRate)
             {
                 return new CalcDamageResult(0, false, true);
             }
@@ -136,11 +136,11 @@ namespace GALTETOR.DataModels
             }
             float calc = ap * Mathf.Pow(0.9375f, dp);
 
-            float raised = 100f - (100f - Define.BasicHitRatePlayer) * (1f + (float)m.Agi / p.Agi - 1f) / 2f;
+            float hitRate = 100f - (100f - Define.BasicHitRatePlayer) * (1f + (float)m.Agi / p.Agi - 1f) / 2f;
             int hitrand = Ex.Random().Next(0, 100) + 1;
 
             // ミスか計算
-            if (hitrand > raised)
+            if (hitrand > hitRate)
             {
                 return new CalcDamageResult(0, false, true);
             }
