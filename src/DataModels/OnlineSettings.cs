@@ -16,7 +16,7 @@ namespace GALTETOR.DataModels {
 		private const string CurrentClientVersion = "1.5.0";
 
 		// 設定情報
-		private SettingsResponse S;
+		private SettingsResponse _settings;
 
 		public delegate void HideCreatorWebButton();
 		public HideCreatorWebButton hideCreatorWebButton;
@@ -32,8 +32,8 @@ namespace GALTETOR.DataModels {
 				if (InReview) {
 					return true;
 				}
-				if (S != null) {
-					return S.Advertisement;
+				if (_settings != null) {
+					return _settings.Advertisement;
 				}
 	        	return Define.Advertise; 
 			}
@@ -47,8 +47,8 @@ namespace GALTETOR.DataModels {
 				if (InReview) {
 					return 0;
 				}
-				if (S != null) {
-					return S.AdvertisementCount;
+				if (_settings != null) {
+					return _settings.AdvertisementCount;
 				}
 	        	return Define.AdvertisementCount; 
 			}
@@ -56,8 +56,8 @@ namespace GALTETOR.DataModels {
 
 		public string ReviewVersion {
 			get {
-				if (S != null) {
-					return S.ReviewVersion;
+				if (_settings != null) {
+					return _settings.ReviewVersion;
 				}
 				return string.Empty;
 			}
@@ -71,8 +71,8 @@ namespace GALTETOR.DataModels {
 				if (InReview) {
 					return false;
 				}
-				if (S != null) {
-	        		return S.CreatorWebEnabled; 
+				if (_settings != null) {
+	        		return _settings.CreatorWebEnabled; 
 				}
 				return true;
 			}
@@ -80,8 +80,8 @@ namespace GALTETOR.DataModels {
 
 		public KamcordSettings KamcordSettings {
 			get {
-				if (S != null) {
-					return S.KamcordSettings;
+				if (_settings != null) {
+					return _settings.KamcordSettings;
 				}
 				// A fresh empty object rather than null, so callers may read its fields without a
 				// null check.
@@ -101,8 +101,8 @@ namespace GALTETOR.DataModels {
 		// お知らせ
 		public Information Information {
 			get {
-				if (S != null) {
-					return S.Information;
+				if (_settings != null) {
+					return _settings.Information;
 				}
 				return null;
 			}
@@ -110,7 +110,7 @@ namespace GALTETOR.DataModels {
 
 		void Start () {
 			// Skips the download if settings are already present; Refresh always fetches again.
-			if (S == null) {
+			if (_settings == null) {
 				StartCoroutine( GetSettings() );
 			}
 		}
@@ -124,21 +124,20 @@ namespace GALTETOR.DataModels {
 
 	        yield return www;
 
-	        // On a network error S keeps its earlier value, or stays null.
+	        // On a network error _settings keeps its earlier value, or stays null.
 	        if (www.error == null) {
 
 				// Whitespace is trimmed before parsing so trailing newlines in the body do not
 				// break the JSON reader.
-				SettingsResponse res = JsonReader.Deserialize<SettingsResponse> (www.text.Trim());
-				S = res;
+				_settings = JsonReader.Deserialize<SettingsResponse> (www.text.Trim());
 				// The hide callback fires only on a successful fetch that disables the feature,
 				// never on failure.
-				if (!S.CreatorWebEnabled && hideCreatorWebButton != null) {
+				if (!_settings.CreatorWebEnabled && hideCreatorWebButton != null) {
 					hideCreatorWebButton ();
 				}
 
-				if (S.KamcordSettings != null && showKamcordView != null) {
-					showKamcordView (S.KamcordSettings);
+				if (_settings.KamcordSettings != null && showKamcordView != null) {
+					showKamcordView (_settings.KamcordSettings);
 				}
 	        }
 		}
