@@ -13,9 +13,9 @@ namespace GALTETOR.DataModels
         /// <summary>
         /// プレイアブル専用 セーブ
         /// </summary>
-        public static bool SavePlayData(string t, PlayingData data)
+        public static bool SavePlayData(string createDate, PlayingData data)
 		{   
-            string path = ReturnPathPlaydata(t);
+            string path = ReturnPathPlaydata(createDate);
 
             string serialize = JsonFx.Json.JsonWriter.Serialize(data.DataToJson());
 
@@ -40,9 +40,9 @@ namespace GALTETOR.DataModels
         /// <summary>
         /// プレイアブル専用 ロード
         /// </summary>
-        public static PlayingDataJson LoadPlayData(string t)
+        public static PlayingDataJson LoadPlayData(string createDate)
         {
-            string path = ReturnPathPlaydata(t);
+            string path = ReturnPathPlaydata(createDate);
 
             string text = null;
             try
@@ -71,23 +71,23 @@ namespace GALTETOR.DataModels
         /// <summary>
         /// プレイアブル専用 パスを返す
         /// </summary>
-        static string ReturnPathPlaydata(string t)
+        static string ReturnPathPlaydata(string createDate)
         {
             string path = null;
             switch (Application.platform)
             {
                 //iPhone版
                 case RuntimePlatform.IPhonePlayer:
-                    path = string.Format(Application.persistentDataPath +"/playdata{0}", t);
+                    path = string.Format(Application.persistentDataPath +"/playdata{0}", createDate);
                     break;
 
                 //Android版
                 case RuntimePlatform.Android:
-                    path = string.Format(Application.persistentDataPath + "/playdata{0}", t);
+                    path = string.Format(Application.persistentDataPath + "/playdata{0}", createDate);
                     break;
 
                 default:
-                    path = string.Format(Directory.GetCurrentDirectory() + "/playdata{0}", t);
+                    path = string.Format(Directory.GetCurrentDirectory() + "/playdata{0}", createDate);
                     break;
             }
             return path;
@@ -330,17 +330,15 @@ namespace GALTETOR.DataModels
             System.Random rand = new System.Random();
 
             var wordSeed = seed1 + seed2 + seed3;
-            var wordCount = count;
-            char[] wordArray = new char[wordCount];
+            char[] wordArray = new char[count];
 
-            for (int i = 0; i < wordCount; i++)
+            for (int i = 0; i < count; i++)
             {
                 var index = rand.Next(0, wordSeed.Length);
                 wordArray[i] = wordSeed[index];
             }
 
-            string multipleWord = new string(wordArray);
-            return multipleWord;		
+            return new string(wordArray);
         }
     }
 }
