@@ -146,7 +146,7 @@ namespace GALTETOR.DataModels {
 
 			// Fields not set here keep their defaults: arrows 1 to 15, zero seed effect, null
 			// stats.
-			ItemModel m = new ItemModel() {
+			return new ItemModel() {
 				Name = UILocalize.GetLocalizedString ("Default_New_Item_Name"),
 				Type = ItemType.Potion, 
 				Description = UILocalize.GetLocalizedString ("Default_New_Item_Description"),
@@ -155,8 +155,6 @@ namespace GALTETOR.DataModels {
 				IconId = 16,
 				Price = 100,
 			};
-			
-			return m;
 		}
 	}
 
@@ -196,7 +194,7 @@ namespace GALTETOR.DataModels {
 		/// The order is assumed to match ItemType, so each type's index picks its label.
 		/// </summary>
 		public static string[] TypeStrings () {
-			string[] tstr = new string[]{
+			return new string[]{
 				UILocalize.GetLocalizedString ("Database_Item_Type_Weapon"),
 				UILocalize.GetLocalizedString ("Database_Item_Type_Shield"),
 				UILocalize.GetLocalizedString ("Database_Item_Type_Accessory"),
@@ -209,7 +207,6 @@ namespace GALTETOR.DataModels {
 				UILocalize.GetLocalizedString ("Database_Item_Type_Seed"),
 				UILocalize.GetLocalizedString ("Database_Item_Type_Arrow"),
 			};
-			return tstr;
 		}
 	}
 }

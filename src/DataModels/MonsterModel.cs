@@ -59,7 +59,7 @@ namespace GALTETOR.DataModels
 			}
 
 			// Drop fields are left at zero and DropItemId at null, so a new monster drops nothing.
-			MonsterModel m = new MonsterModel() {
+			return new MonsterModel() {
 				Name = UILocalize.GetLocalizedString ("Default_New_Monster_Name"),
 				Id = id,
 				Graphic = new CharacterGraphic ("MonsterAtlas", "turtle"),
@@ -71,8 +71,6 @@ namespace GALTETOR.DataModels
 				Exp = 4,
 				EffectId = 2
 			};
-			
-			return m;
 		}
 		
 	}

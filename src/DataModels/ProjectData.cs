@@ -59,7 +59,7 @@ namespace GALTETOR.DataModels
 		/// </summary>
 		public ProjectDataJson DataToJson ()
 		{
-			var d = new ProjectDataJson () {
+			return new ProjectDataJson () {
 				ProjectName = ProjectName,
 				CreateDate = CreateDate,
 				OpenSlot = OpenSlot,
@@ -72,7 +72,6 @@ namespace GALTETOR.DataModels
 				Town = Town,
 				Scene = Scene
 			};
-			return d;
 		}
 
 

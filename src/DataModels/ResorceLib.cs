@@ -14,8 +14,9 @@ namespace GALTETOR.DataModels
 		public static string[] BgmList ()
 		{
 			// Stored choices are indexes into this array, so inserting or reordering entries
-			// changes what saved data plays. Add new tracks only at the end.
-			string[] clipsList = new string[]{
+			// changes what saved data plays. Add new tracks only at the end. A new array is built
+			// on every call, so the names follow the current language.
+			return new string[]{
 				UILocalize.GetLocalizedString ("Bgm_Name_Battle1"),
 				UILocalize.GetLocalizedString ("Bgm_Name_Battle2"),
 				UILocalize.GetLocalizedString ("Bgm_Name_Battle3"),
@@ -42,9 +43,6 @@ namespace GALTETOR.DataModels
 				UILocalize.GetLocalizedString ("Bgm_Name_Town3"),
 				UILocalize.GetLocalizedString ("Bgm_Name_Winter"),
 			};
-			
-			// A new array is built on every call, so the names follow the current language.
-			return clipsList;
 		}
 	}
 	
@@ -64,7 +62,7 @@ namespace GALTETOR.DataModels
 		{
 			// Saved sound choices are indexes into this array, so entries may only be appended.
 			// Removing or moving one shifts every later sound.
-			string[] seList = new string[] 
+			return new string[] 
 			{
 				UILocalize.GetLocalizedString ("Se_Name_Biyon"),
 				UILocalize.GetLocalizedString ("Se_Name_Buzzer1"),
@@ -145,8 +143,6 @@ namespace GALTETOR.DataModels
 				UILocalize.GetLocalizedString ("Se_Name_Whip"),
 				UILocalize.GetLocalizedString ("Se_Name_Whistle")
 			};
-			
-			return seList;
 		}
 	}
 }
