@@ -236,11 +236,11 @@ namespace GALTETOR.DataModels
 		/// <param name="type">名称を取得するアイテムの種類</param>
 		public string GotUnrecognizedName(ItemType type) 
 		{
-			string nameA = string.Empty;
+			string adjective = string.Empty;
 			if (type == ItemType.Weapon || type == ItemType.Shield || type == ItemType.Accessory)
 			{
 				//前半の形容詞+装備品の後半になる名詞 => 例、[00AAFF]輝く片刃の剣[-]
-				string[] nameHead = new string[]{
+				string[] adjectives = new string[]{
 					UILocalize.GetLocalizedString("Unrecognized_Name_Adjective_Equip_1"),
 					UILocalize.GetLocalizedString("Unrecognized_Name_Adjective_Equip_2"),
 					UILocalize.GetLocalizedString("Unrecognized_Name_Adjective_Equip_3"),
@@ -258,11 +258,11 @@ namespace GALTETOR.DataModels
 					UILocalize.GetLocalizedString("Unrecognized_Name_Adjective_Equip_15")
 				};
 				// Ordering by fresh Guids picks one adjective at random.
-				nameA = nameHead.OrderBy(i => Guid.NewGuid()).First();
+				adjective = adjectives.OrderBy(i => Guid.NewGuid()).First();
 			}
 			else
 			{
-				string[] nameHead = new string[]{
+				string[] adjectives = new string[]{
 					UILocalize.GetLocalizedString("Unrecognized_Name_Adjective_Item_1"),
 					UILocalize.GetLocalizedString("Unrecognized_Name_Adjective_Item_2"),
 					UILocalize.GetLocalizedString("Unrecognized_Name_Adjective_Item_3"),
@@ -283,32 +283,32 @@ namespace GALTETOR.DataModels
 					UILocalize.GetLocalizedString("Unrecognized_Name_Adjective_Item_17"),
 					UILocalize.GetLocalizedString("Unrecognized_Name_Adjective_Item_18")
 				};
-				nameA = nameHead.OrderBy(i => Guid.NewGuid()).First();
+				adjective = adjectives.OrderBy(i => Guid.NewGuid()).First();
 			}
-			string nameB = string.Empty;
+			string noun = string.Empty;
 			if(type == ItemType.Weapon)
 			{
-				nameB = UILocalize.GetLocalizedString("Unrecognized_Name_Noun_Sword");
+				noun = UILocalize.GetLocalizedString("Unrecognized_Name_Noun_Sword");
 			}
 			else if (type == ItemType.Shield)
 			{
-				nameB = UILocalize.GetLocalizedString("Unrecognized_Name_Noun_Shield");
+				noun = UILocalize.GetLocalizedString("Unrecognized_Name_Noun_Shield");
 			}
 			else if (type == ItemType.Accessory)
 			{
-				nameB = UILocalize.GetLocalizedString("Unrecognized_Name_Noun_Accessory");
+				noun = UILocalize.GetLocalizedString("Unrecognized_Name_Noun_Accessory");
 			}
 			else if (type == ItemType.Potion)
 			{
-				nameB = UILocalize.GetLocalizedString("Unrecognized_Name_Noun_Potion");
+				noun = UILocalize.GetLocalizedString("Unrecognized_Name_Noun_Potion");
 			}
 			else if (type == ItemType.Food)
 			{
-				nameB = UILocalize.GetLocalizedString("Unrecognized_Name_Noun_Food");
+				noun = UILocalize.GetLocalizedString("Unrecognized_Name_Noun_Food");
 			}
 			else if (type == ItemType.Seed)
 			{
-				nameB = UILocalize.GetLocalizedString("Unrecognized_Name_Noun_Seed");
+				noun = UILocalize.GetLocalizedString("Unrecognized_Name_Noun_Seed");
 			}
 			else
 			{
@@ -316,7 +316,7 @@ namespace GALTETOR.DataModels
 			}
 			
 			// The [00AAFF]...[-] wrapper is a colour markup tag around the disguised name.
-			return "[00AAFF]" + nameA + nameB + "[-]";
+			return "[00AAFF]" + adjective + noun + "[-]";
 		}
 		
 		/// <summary>
