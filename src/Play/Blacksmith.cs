@@ -366,9 +366,8 @@ namespace GALTETOR.Play
 			{
 				SelectedMainItem = item;
 				_selectedMainItemLabel.text = item.Name;
-				int modifiedCorrection = item.EquipmentCorrect;
 				// The format "+#;-#;0" shows 3 as "+3", -2 as "-2" and 0 as "0".
-				_selectedResultItemLabel.text = item.Item.Name + modifiedCorrection.ToString("+#;-#;0");
+				_selectedResultItemLabel.text = item.Item.Name + item.EquipmentCorrect.ToString("+#;-#;0");
 
 				// 選択したら可能かどうかチェック
 				_executeButton.SetStateOnlyLabel(Settings.CursePrice <= PlayManager.PlayingData.Gold);
@@ -389,8 +388,6 @@ namespace GALTETOR.Play
 		/// </summary>
 		private IEnumerator ExecuteIterator()
 		{
-			bool flag = true;
-
 			// Waits one frame before the dialog opens.
 			yield return null;
 	
@@ -399,7 +396,7 @@ namespace GALTETOR.Play
 				string mes = string.Format(UILocalize.GetLocalizedString("Play_Blacksmith_Exercise_Confirm"), SelectedMainItem.Name, Settings.ExercisePrice);
 				var al = CommonAlertViewModel.ShowDialog(this.gameObject, _alertView, null, mes);
 				yield return al.AwaitResponse();
-				if (al.Response == flag)
+				if (al.Response == true)
 				{
 					string beforeName = SelectedMainItem.Name;
 
@@ -422,7 +419,7 @@ namespace GALTETOR.Play
 				string mes =string.Format(UILocalize.GetLocalizedString("Play_Blacksmith_Synthesis_Confirm"), SelectedMainItem.Name, SelectedSubItem.Name);
 				var al = CommonAlertViewModel.ShowDialog(this.gameObject, _alertView, null, mes);
 				yield return al.AwaitResponse();
-				if (al.Response == flag)
+				if (al.Response == true)
 				{
 					// The sum is taken before the write, because SelectedMainItem may be the same
 					// inventory entry that the write changes.
@@ -448,7 +445,7 @@ namespace GALTETOR.Play
 				string mes = string.Format(UILocalize.GetLocalizedString("Play_Blacksmith_Curse_Off_Confirm"), SelectedMainItem.Name);
 				var al = CommonAlertViewModel.ShowDialog(this.gameObject, _alertView, null, mes);
 				yield return al.AwaitResponse();
-				if (al.Response == flag)
+				if (al.Response == true)
 				{
 					PlayManager.PlayingData.Inventory.First(x => x.UniqueId == SelectedMainItem.UniqueId).Curse = false;
 

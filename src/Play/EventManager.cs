@@ -54,23 +54,23 @@ namespace GALTETOR.Play
 		/// Fades the picture in (true) or out (false) in steps of 0.1 every 0.01 seconds; the loop
 		/// stops only after passing 1 or 0, so alpha ends near 1.1 or -0.1.
 		/// </summary>
-		private IEnumerator ShowPicture(bool b)
+		private IEnumerator ShowPicture(bool fadeIn)
 		{
 			var alpha = _texture.GetComponent<AnimatedAlpha>();
 			var now = alpha.alpha;
 			while (true)
 			{
 				// 移動
-				now += b ? 0.1f : -0.1f;
+				now += fadeIn ? 0.1f : -0.1f;
 				alpha.alpha = now;
 
 				yield return new WaitForSeconds(0.01f);
 
-				if (b && now > 1f)
+				if (fadeIn && now > 1f)
 				{
 					break;
 				}
-				else if (!b && now < 0f)
+				else if (!fadeIn && now < 0f)
 				{
 					break;
 				}

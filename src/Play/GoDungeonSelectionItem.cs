@@ -54,9 +54,9 @@ namespace GALTETOR.Play
 
             // First throws unless play data holds a clear record with this dungeon's UniqueId;
             // NewGame creates one for every project dungeon.
-            var d = PlayManager.PlayingData.DungeonClearInfo.First(x => x.UniqueId == m.UniqueId);
-            _tidemarkLabel.text = d.Tidemark.ToString();
-            _isClear.SetActive(d.IsClear);
+            var clearInfo = PlayManager.PlayingData.DungeonClearInfo.First(x => x.UniqueId == m.UniqueId);
+            _tidemarkLabel.text = clearInfo.Tidemark.ToString();
+            _isClear.SetActive(clearInfo.IsClear);
         }
 
         void Start()

@@ -69,11 +69,11 @@ namespace GALTETOR.Play
 			{
 				return;
 			}
-			var talk = _messages[page];
+			var message = _messages[page];
 			// Handlers are cleared before each page is restarted so that none of them carry over
 			// to the next page.
 			_typeWriterEffect.onFinished.Clear();
-			_messageLabel.text = talk.Text;
+			_messageLabel.text = message.Text;
 			_typeWriterEffect.ResetToBeginning();
 		}
 
@@ -82,9 +82,7 @@ namespace GALTETOR.Play
 			var obj = NGUITools.AddChild(root, prefab);
 			var window = obj.GetComponent<MessageWindow>();
 			// The returned coroutine lets a caller yield until the window closes.
-			var coroutine = window.SetText(message, ct);
-
-			return coroutine;
+			return window.SetText(message, ct);
 
 		}
 	}

@@ -110,16 +110,15 @@ namespace GALTETOR.Play
             // DungeonFloors.
             foreach (var d in ProjectData.Dungeon)
             {
-                var d1 = new DungeonClearInfo{UniqueId = d.UniqueId};
-                var l1 = new List<List<System.Guid>>();
+                var clearInfo = new DungeonClearInfo{UniqueId = d.UniqueId};
+                var digestedEventFlag = new List<List<System.Guid>>();
                 for (int i = 0; i < d.DungeonFloors.Count; i++)
                 {
-                    var l2 = new List<System.Guid>();
-                    l1.Add(l2);
+                    digestedEventFlag.Add(new List<System.Guid>());
                 }
-                d1.DigestedEventFlag = l1;
+                clearInfo.DigestedEventFlag = digestedEventFlag;
 
-                PlayingData.DungeonClearInfo.Add(d1);
+                PlayingData.DungeonClearInfo.Add(clearInfo);
 
             }
 

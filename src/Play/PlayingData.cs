@@ -42,10 +42,9 @@ namespace GALTETOR.Play
             };
         }
         
-        public bool Save(string t)
+        public bool Save(string createDate)
         {
-            bool isSuccess = DataModels.SaveFunction.SavePlayData(t, this);
-            return isSuccess;
+            return DataModels.SaveFunction.SavePlayData(createDate, this);
         }
 
         /// <summary>

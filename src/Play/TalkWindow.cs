@@ -92,9 +92,7 @@ namespace GALTETOR.Play
 		{
 			var obj = NGUITools.AddChild(root, prefab);
 			var window = obj.GetComponent<TalkWindow>();
-			var coroutine = window.SetText(talks, ct);
-		
-			return coroutine;
+			return window.SetText(talks, ct);
 
 		}
 	}

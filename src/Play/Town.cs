@@ -114,13 +114,14 @@ namespace GALTETOR.Play {
       // タウンメニューを表示
       _townMenu.ShowItem(_token);
 
-      // Loops once per frame until the token is cancelled, which only the dungeon selection
-      // callback does; opening a shop, blacksmith or storage never ends this loop.
+      // Loops once per frame until the token is cancelled, which the dungeon selection callback
+      // and the town menu's quit do; opening a shop, blacksmith or storage never ends this loop.
       while (!_token.IfThrowCancelRequest()) {
         yield return null;
       }
 
-      // Reached only after a dungeon is chosen; the town music fades as the player leaves.
+      // Reached after a dungeon is chosen or the town is quit; the town music fades as the
+      // player leaves.
       AudioManager.Instance.FadeOutBGM();
     }
 

@@ -424,8 +424,7 @@ namespace GALTETOR.Play
 			
 			if(SelectedItem.Item.Type == ItemType.Seed)
 			{
-				var result2 = DungeonPlayModel.UseSeed(SelectedItem);
-				StartCoroutine(ShowMessagesItemResult(result2));
+				StartCoroutine(ShowMessagesItemResult(DungeonPlayModel.UseSeed(SelectedItem)));
 			}
 			
 		}

@@ -129,9 +129,9 @@ namespace GALTETOR.Play
 			else
 			{
 				// Declining clears all highlights and keeps the list open for another choice.
-				foreach(var cell_ in _allItemButton)
+				foreach(var cell in _allItemButton)
 				{
-					cell_.Hilight(false);
+					cell.Hilight(false);
 				}
 			}
 		}
