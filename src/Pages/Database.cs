@@ -72,7 +72,7 @@ namespace GALTETOR.Pages
             // The character editor gets filled on open without calling SwitchEdit, so the scene
             // must already have it as the visible tab.
             _databaseCharacter.SetCharacter(MainMenuView.SaveData.Character);
-            SimpleHelpManager.PlaySimpleHelp(this, "Database");
+            SimpleHelpManager.PlaySimpleHelp(this, SimpleHelpTypeKey.Database);
         }
 
         private void SwitchEdit(DB d)

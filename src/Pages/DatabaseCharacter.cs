@@ -98,12 +98,12 @@ namespace GALTETOR.Pages
 
         private void CharacterSelect()
         {
-            var npc = this.Create<CharacterSelectView>(_characterSelectPrefab);
+            var selectView = this.Create<CharacterSelectView>(_characterSelectPrefab);
             // The grid must be filled before SetCursorPosition, because that call searches the
             // loaded list for the current graphic.
-            npc.SetResourceCharacterType(ResourceCharacterType.Character);
-            npc.SetCursorPosition(CurrentModel.Graphic);
-            npc.onCharacterSelected = x =>
+            selectView.SetResourceCharacterType(ResourceCharacterType.Character);
+            selectView.SetCursorPosition(CurrentModel.Graphic);
+            selectView.onCharacterSelected = x =>
             {
                 // Writes the picked graphic straight into the model from the save data and
                 // refreshes the preview.

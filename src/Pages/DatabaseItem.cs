@@ -301,10 +301,10 @@ namespace GALTETOR.Pages
 
                 esv.onSelect = (int? r) => {
                     TweenAlpha.Begin(transform.parent.gameObject, 0.2f, 1);
-                    var disableList = new List<EventDelegate>();
+                    var afterClose = new List<EventDelegate>();
                     // These steps run only after the picker's fade-out finishes, so the icon, the
                     // effect sample and the dummy panel stay hidden until the picker has gone.
-                    disableList.Add(new EventDelegate(() =>
+                    afterClose.Add(new EventDelegate(() =>
                     {
                         _itemIconView.gameObject.SetActive(true);
                         _effectSample.gameObject.SetActive(true);
@@ -320,7 +320,7 @@ namespace GALTETOR.Pages
                         }
                     }));
 
-                    esv.FadeClose(disableList);
+                    esv.FadeClose(afterClose);
                 };
             }));
 

@@ -112,7 +112,7 @@ namespace GALTETOR.Pages
       });
 
 
-      SimpleHelpManager.PlaySimpleHelp(this, "DungeonEdit");
+      SimpleHelpManager.PlaySimpleHelp(this, SimpleHelpTypeKey.DungeonEdit);
     }
 
     private void Accept()
@@ -285,8 +285,6 @@ namespace GALTETOR.Pages
 
     private IEnumerator SaveIterator()
     {
-      var boolCache = true;
-
       if (_dungeonNameInput.Text.Length < 1)
       {
         CommonAlertViewModel.ShowMessageSingle(
@@ -307,7 +305,7 @@ namespace GALTETOR.Pages
           UILocalize.GetLocalizedString("Dungeon_Reduce_Floor"));
         yield return al.AwaitResponse();
         // オーケー時
-        if (al.Response == boolCache)
+        if (al.Response == true)
         {
           // Drops the surplus floors from the end. For example, with 10 floors and an input of 7,
           // RemoveRange(7, 3) removes indices 7 to 9, that is floors 8 to 10.
@@ -407,8 +405,8 @@ namespace GALTETOR.Pages
     {
       if (_monsterSelected.Current == null) return;
       // The row index counts the selected table's rows: the selected monsters in SaveData order.
-      var monster = MainMenuView.SaveData.Monster.Where(x => SelectedMonster.Any(y => y == x.Id)).ElementAt(_monsterSelected.Current.Value).Id;
-      SelectedMonster.Remove(monster);
+      var monsterId = MainMenuView.SaveData.Monster.Where(x => SelectedMonster.Any(y => y == x.Id)).ElementAt(_monsterSelected.Current.Value).Id;
+      SelectedMonster.Remove(monsterId);
       RefreshMonsterTables();
     }
 
@@ -422,13 +420,12 @@ namespace GALTETOR.Pages
       _monsterSelected.Create(target.Select(x => "[888888](" + x.Level + ")[000000]" + x.Name).ToArray());
       _monsterSelected.ColorApply();
 
-      var target2 = MainMenuView.SaveData.Monster;
       _monsterLineUp.ResetAll();
-      _monsterLineUp.Create(target2.Select(x => "[888888](" + x.Level + ")[000000]" + x.Name).ToArray());
+      _monsterLineUp.Create(MainMenuView.SaveData.Monster.Select(x => "[888888](" + x.Level + ")[000000]" + x.Name).ToArray());
       _monsterLineUp.ColorApply();
 
       //IDでソートしたモンスターリスト
-      SelectedMonster = SelectedMonster.Select(x => new { x }).OrderBy(x => x.x).Select(x => x.x).ToList();
+      SelectedMonster = SelectedMonster.OrderBy(x => x).ToList();
 
     }
 
@@ -444,8 +441,8 @@ namespace GALTETOR.Pages
     {
       if (_itemSelected.Current == null) return;
       // The row index counts the selected table's rows: the selected items in SaveData order.
-      var item = MainMenuView.SaveData.Item.Where(x => SelectedItem.Any(y => y == x.Id)).ElementAt(_itemSelected.Current.Value).Id;
-      SelectedItem.Remove(item);
+      var itemId = MainMenuView.SaveData.Item.Where(x => SelectedItem.Any(y => y == x.Id)).ElementAt(_itemSelected.Current.Value).Id;
+      SelectedItem.Remove(itemId);
       RefreshItemTables();
     }
 
@@ -457,12 +454,11 @@ namespace GALTETOR.Pages
       _itemSelected.Create(target.Select(x => "[888888](" + x.Level + ")[000000]" + x.Name).ToArray());
       _itemSelected.ColorApply();
 
-      var target2 = MainMenuView.SaveData.Item;
       _itemLineUp.ResetAll();
-      _itemLineUp.Create(target2.Select(x => "[888888](" + x.Level + ")[000000]" + x.Name).ToArray());
+      _itemLineUp.Create(MainMenuView.SaveData.Item.Select(x => "[888888](" + x.Level + ")[000000]" + x.Name).ToArray());
       _itemLineUp.ColorApply();
       //IDでソートしたアイテムリスト
-      SelectedItem = SelectedItem.Select(x => new { x }).OrderBy(x => x.x).Select(x => x.x).ToList();
+      SelectedItem = SelectedItem.OrderBy(x => x).ToList();
     }
 
     // 罠追加

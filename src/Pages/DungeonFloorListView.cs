@@ -36,13 +36,13 @@ namespace GALTETOR.Pages
                 FloorModel f = m.DungeonFloors[i];
                 flb.SetData(f.Name, i, f.MakeMode);
                 // Copies the loop index so that each button's lambda keeps its own floor index.
-                int select_ = i;
+                int floorIndex = i;
                 EventDelegate.Add(flb.onMapSelect, () => {
-                    SelectFloorMap(select_);
+                    SelectFloorMap(floorIndex);
                 });
                 EventDelegate.Add(flb.onDetailSelect, () =>
                 {
-                    SelectFloorDetail(select_);
+                    SelectFloorDetail(floorIndex);
                 });
 			}
             _floorsGrid.Reposition();

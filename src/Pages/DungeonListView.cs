@@ -113,7 +113,7 @@ namespace GALTETOR.Pages
                 // The floor list starts one screen width to the right and slides in while the
                 // dungeon list slides out left.
                 _floorListView.transform.localPosition = new Vector2(640, 0);
-                SimpleHelpManager.PlaySimpleHelp(this, "FloorEdit");
+                SimpleHelpManager.PlaySimpleHelp(this, SimpleHelpTypeKey.FloorEdit);
                 float duration = 0.32f;
                 TweenPosition.Begin(_dungeonListView.gameObject, duration, new Vector2(-640, 0));
                 TweenPosition.Begin(_floorListView.gameObject, duration, new Vector2(0, 0));

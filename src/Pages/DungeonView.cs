@@ -215,8 +215,7 @@ namespace GALTETOR.Pages
          {
             DungeonModel.PutItem(_menuView.SelectedItem);
 
-            var tmp = new DungeonItemModel(_menuView.SelectedItem);
-            SetItem(tmp, new Position(DungeonModel.CurrentPosition.x, DungeonModel.CurrentPosition.y));
+            SetItem(new DungeonItemModel(_menuView.SelectedItem), new Position(DungeonModel.CurrentPosition.x, DungeonModel.CurrentPosition.y));
          });
 
          EventDelegate.Add(_menuView.OnThrowItem, () =>
@@ -323,7 +322,6 @@ namespace GALTETOR.Pages
             info.IsMonsterHouse = true;
          }
 
-         int start = System.Environment.TickCount;
          foreach (AutoMakeDungeon.RoomInfo info in floor.RoomInfos)
          {
             int max = 1;
@@ -389,7 +387,6 @@ namespace GALTETOR.Pages
 
       private void CreateBossMonster(FloorModel floor, List<Position> reservePos)
       {
-         int start = System.Environment.TickCount;
          // Bosses all spawn in one random non-empty room, and the floor must have one.
          AutoMakeDungeon.RoomInfo info = floor.RoomInfos.Where(x => x.Empty == false)
                               .OrderBy(x => Guid.NewGuid()).ElementAt(0);
@@ -475,14 +472,14 @@ namespace GALTETOR.Pages
       }
 
       // アイテムを生成する
-      private void SetItem(DungeonItemModel i, Position pos,
+      private void SetItem(DungeonItemModel item, Position pos,
                      int? iconId = default(int?))
       {
          var itemView = _dungeonView.Create<DungeonItemView>(_itemPrefab);
-         i.View = itemView;
-         i.SetPosition(pos);
-         i.MakeItem(iconId.HasValue ? iconId.Value : i.OriginalModel.IconId);
-         DungeonModel.Items.Add(i);
+         item.View = itemView;
+         item.SetPosition(pos);
+         item.MakeItem(iconId.HasValue ? iconId.Value : item.OriginalModel.IconId);
+         DungeonModel.Items.Add(item);
 
          _minimap.ApplyItemPosition(DungeonModel.Items);
       }
@@ -614,7 +611,6 @@ namespace GALTETOR.Pages
 
       private IEnumerator Stair()
       {
-         bool decide = true;
          if (DungeonModel.CurrentPosition.Equal(DungeonModel.StairsPosition))
          {
             if (DungeonModel.CurrentFloor.Boss && DungeonModel.Monsters.Count > 0)
@@ -646,7 +642,7 @@ namespace GALTETOR.Pages
                AlertView al = CommonAlertViewModel.ShowMessageDouble(gameObject, _alertView, null,
                                      UILocalize.GetLocalizedString("Dungeon_Escape_Confirm"));
                yield return al.AwaitResponse();
-               if (al.Response == decide)
+               if (al.Response == true)
                {
                   yield return StartCoroutine(EscapeIterator());
                   yield break;
@@ -740,9 +736,9 @@ namespace GALTETOR.Pages
 
             // The effect panels are used round-robin so back-to-back hits do not cut each other's
             // animation short. _effectViews must not be empty, or the modulo fails.
-            EffectUVPanel _effectView = _effectViews[_effectIndex];
+            EffectUVPanel effectView = _effectViews[_effectIndex];
             _effectIndex = (_effectIndex + 1) % _effectViews.Count;
-            Vector3 pos = _effectView.Play(DungeonModel.CurrentDirection,
+            Vector3 pos = effectView.Play(DungeonModel.CurrentDirection,
                                            EffectIdList.GetEffect(weapon));
 
             BattleResult damageModel = DungeonModel.Attack(mons);
@@ -793,9 +789,9 @@ namespace GALTETOR.Pages
             Vector3 rootPos = _dungeonView.transform.localPosition;
             Vector3 posCalc = monsPos + rootPos;
             Vector3 effectPos = new Vector3(posCalc.x + 20, posCalc.y + 10, posCalc.z);
-            EffectUVPanel _effectView = _effectViews[_effectIndex];
+            EffectUVPanel effectView = _effectViews[_effectIndex];
             _effectIndex = (_effectIndex + 1) % _effectViews.Count;
-            Vector3 tarPos = _effectView.Play(DungeonModel.CurrentDirection,
+            Vector3 tarPos = effectView.Play(DungeonModel.CurrentDirection,
                                                     EffectIdList.GetEffect(
                                                        arrow.Item.EffectId ?? 0), effectPos);
             BattleResult damageModel = DungeonModel.ShotArrowToMonster(hitMons, arrow.Item);
@@ -926,7 +922,6 @@ namespace GALTETOR.Pages
 
       private IEnumerator ItemGet(bool noMessage = false)
       {
-         bool flag = true;
          var delItems = new List<DungeonItemModel>();
          foreach (DungeonItemModel item in DungeonModel.Items)
          {
@@ -934,10 +929,10 @@ namespace GALTETOR.Pages
             {
                yield return new WaitForSeconds(0.15f);
 
-               var fail = DungeonModel.GetItem(item);
-               // flag is true, so canGet means GetItem did not fail. With noMessage set, failure
+               var result = DungeonModel.GetItem(item);
+               // canGet means GetItem did not fail. With noMessage set, failure
                // messages are hidden and only successful pick-ups are reported.
-               bool canGet = fail.IsFail != flag;
+               bool canGet = !result.IsFail;
                if (canGet)
                {
                   Destroy(item.View.gameObject);
@@ -945,7 +940,7 @@ namespace GALTETOR.Pages
                }
                if (noMessage == false || canGet == true)
                {
-                  _messageWindow.AddText(fail.Message);
+                  _messageWindow.AddText(result.Message);
                }
             }
          }
@@ -962,7 +957,6 @@ namespace GALTETOR.Pages
 
       private IEnumerator TakeTrap()
       {
-         bool flag = true;
          foreach (DungeonTrapModel trap in DungeonModel.Traps)
          {
             if (trap.CurrentPosition.Equal(DungeonModel.CurrentPosition))
@@ -1033,7 +1027,7 @@ namespace GALTETOR.Pages
 
                // Death ends trap checking for this step, and the game-over coroutine loads the
                // Play scene.
-               if (res.IsDeath == flag)
+               if (res.IsDeath)
                {
                   yield return StartCoroutine(DeadAnimation());
                   break;
@@ -1098,7 +1092,6 @@ namespace GALTETOR.Pages
          }
          _stepsCount = 0;
 
-         int start = System.Environment.TickCount;
          FloorModel floor = DungeonModel.CurrentFloor;
 
          // The living monster count is capped at the number of rooms, checked both before and
@@ -1162,7 +1155,6 @@ namespace GALTETOR.Pages
 
       private IEnumerator UseItem(List<ItemResult> results)
       {
-         bool flag = true;
          ItemType type = _menuView.SelectedItem.Item.Type;
          // Only these four types are animated here. Any other type returns without passing a turn.
          if (type != ItemType.Potion && type != ItemType.Food &&
@@ -1247,15 +1239,14 @@ namespace GALTETOR.Pages
                Vector3 rootPos = _dungeonView.transform.localPosition;
                Vector3 pos = monsPos + rootPos;
                Vector3 effectPos = new Vector3(pos.x + 20, pos.y + 10, pos.z);
-               EffectUVPanel _effectView = _effectViews[_effectIndex];
+               EffectUVPanel effectView = _effectViews[_effectIndex];
                _effectIndex = (_effectIndex + 1) % _effectViews.Count;
-               _effectView.Play(
+               effectView.Play(
                   DungeonModel.CurrentDirection,
                   EffectIdList.GetEffect(
                      _menuView.SelectedItem),
                   effectPos);
-               // flag is always true, so this tests IsDeath directly.
-               if (res.IsDeath == flag)
+               if (res.IsDeath)
                {
                   res.Target.View.DeadAnimation();
                }
@@ -1271,7 +1262,7 @@ namespace GALTETOR.Pages
                ShowDamagePopup(new Vector3(pos.x + 80, pos.y - 30, pos.z), res.Damage, PopupType.Damage);
 
                // レベルアップ処理
-               if (res.IsLevelUp == flag)
+               if (res.IsLevelUp)
                {
                   StartCoroutine(PlayerLevelUp());
                }
@@ -1315,9 +1306,9 @@ namespace GALTETOR.Pages
             Vector3 rootPos = _dungeonView.transform.localPosition;
             Vector3 posCalc = monsPos + rootPos;
             Vector3 effectPos = new Vector3(posCalc.x + 20, posCalc.y + 10, posCalc.z);
-            EffectUVPanel _effectView = _effectViews[_effectIndex];
+            EffectUVPanel effectView = _effectViews[_effectIndex];
             _effectIndex = (_effectIndex + 1) % _effectViews.Count;
-            Vector3 tarPos = _effectView.Play(DungeonModel.CurrentDirection,
+            Vector3 tarPos = effectView.Play(DungeonModel.CurrentDirection,
                                               EffectIdList.GetEffect(0), effectPos);
             BattleResult damageModel = DungeonModel.ThrowItemToMonster(hitMons, throwItem.Item);
             ShowBattleResult(damageModel, hitMons, tarPos);
@@ -1342,14 +1333,14 @@ namespace GALTETOR.Pages
          // moveFrame is never zero. At 3 tiles this is 12 frames of about 0.016 s each, roughly
          // 0.2 s of flight.
          var moveFrame = 4 * reached;
-         var deltaX_ = (fromPos.x - toPos.x) / moveFrame;
-         var deltaY_ = (fromPos.y - toPos.y) / moveFrame;
+         var deltaX = (fromPos.x - toPos.x) / moveFrame;
+         var deltaY = (fromPos.y - toPos.y) / moveFrame;
 
          int frame = 0;
          while (frame < moveFrame)
          {
-            float moveX = deltaX_ * frame;
-            float moveY = deltaY_ * frame;
+            float moveX = deltaX * frame;
+            float moveY = deltaY * frame;
 
             // The arc is half a sine wave over 16 frames, so a 3-tile throw (12 frames) ends
             // before the arc comes back down. At frame 8 the offset peaks at 32 units, or 40 on

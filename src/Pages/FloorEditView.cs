@@ -104,8 +104,8 @@ namespace GALTETOR.Pages
             yield return new WaitForSeconds(0.25f);
 
             _dungeonView.MakeDungeon(CurrentModel.Map, CurrentModel.Object, CurrentModel.DungeonTheme, false);
-            float width = (float)640 / _dungeonView.MapPanelSize().x;
-            float height = (float)640 / _dungeonView.MapPanelSize().y;
+            float width = 640f / _dungeonView.MapPanelSize().x;
+            float height = 640f / _dungeonView.MapPanelSize().y;
 
             // Takes the smaller factor so the whole map fits in the 640 by 640 area; for example a
             // 1280 by 640 panel gives 0.5.
@@ -124,8 +124,8 @@ namespace GALTETOR.Pages
                 CurrentModel.Map = r.Map;
                 CurrentModel.Object = r.Object;
                 _dungeonView.UpdateDungeon(r.Map, r.Object, r.DungeonTheme);
-                float width = (float)640 / _dungeonView.MapPanelSize().x;
-                float height = (float)640 / _dungeonView.MapPanelSize().y;
+                float width = 640f / _dungeonView.MapPanelSize().x;
+                float height = 640f / _dungeonView.MapPanelSize().y;
                 float scale = width < height ? width : height;
                 _dungeonView.SetPanelScale(scale);
 

@@ -99,7 +99,7 @@ namespace GALTETOR.Pages {
 			EventDelegate.Add(_tapArea.onClick, () => {
 				// Before "MainMenu" help has been seen, a tap skips the menu and goes straight
 				// into slot 1 with a default project.
-				if (!SimpleHelpManager.IsVisited("MainMenu")) {
+				if (!SimpleHelpManager.IsVisited(SimpleHelpTypeKey.MainMenu)) {
 					StartCoroutine(InitialLoad());
 				} else {
 					// TapAreaを押したら、panelをフェードイン/クリックしたら、panelをフェードアウト
@@ -272,14 +272,12 @@ namespace GALTETOR.Pages {
 		}
 		
 		IEnumerator DeleteProjectConfirm(int slot, string title) {
-			bool result = true;
-			
 			AlertView al = CommonAlertViewModel.ShowMessageDouble(gameObject, _alertView, null, string.Format(UILocalize.GetLocalizedString("Delete_Project_Confirm"), title));
 			yield return al.AwaitResponse();
 			
 			// Slot state and buttons change only if the user confirms and the file delete
 			// succeeds; a failed delete leaves everything as it was.
-			if (al.Response == result) {
+			if (al.Response == true) {
 				bool done = SaveFunction.Delete(slot);
 				if (done) {
 					CommonAlertViewModel.ShowMessageSingle(gameObject, _alertView, null, UILocalize.GetLocalizedString("Delete_Project_Done"));
@@ -317,13 +315,13 @@ namespace GALTETOR.Pages {
 		/// <summary>
 		/// The optional action runs after the fade finishes and just before MainMenu loads.
 		/// </summary>
-		IEnumerator LoadScene(System.Action p) {
+		IEnumerator LoadScene(System.Action beforeLoad) {
 			yield return new WaitForSeconds (0.15f);
 			
 			yield return _fadeInOutScreen.FadeOutScreen();
 			
-			if (p != null) {
-				p();
+			if (beforeLoad != null) {
+				beforeLoad();
 			}
 			
 			Application.LoadLevel("MainMenu");
@@ -381,7 +379,7 @@ namespace GALTETOR.Pages {
 		}
 		
 		void ShowMyPostedProduct() {
-			MyPostedProductListView view = this.Create<MyPostedProductListView>(_myPostedProductListPrefab);
+			this.Create<MyPostedProductListView>(_myPostedProductListPrefab);
 		}
 		
 		public static string TitleBgmName() {
