@@ -80,8 +80,8 @@ namespace GALTETOR.Views
 
 		void Start()
 		{
-			EventDelegate.Add(_createButton.onClick, new EventDelegate.Callback(Create));
-			EventDelegate.Add(_cancelButton.onClick, new EventDelegate.Callback(Close));
+			EventDelegate.Add(_createButton.onClick, Create);
+			EventDelegate.Add(_cancelButton.onClick, Close);
 
 			EventDelegate.Add(_autoModeSelect.onSelect, () =>
 			{
@@ -182,15 +182,13 @@ namespace GALTETOR.Views
 
 		private IEnumerator CreateConfirmIterator()
 		{
-			bool m = true;
-
 			string alTitle = (CreateTarget == CreateTarget.Dungeon) ? null : UILocalize.GetLocalizedString("Auto_Dungeon_Create_Confirm_Title");
 			string alBody = (CreateTarget == CreateTarget.Dungeon) ? UILocalize.GetLocalizedString("Dungeon_Floor_All_Replace") : UILocalize.GetLocalizedString("Auto_Dungeon_Create_Confirm_Notice");
 
 			AlertView al = CommonAlertViewModel.ShowMessageDouble(gameObject, _alertView, alTitle, alBody);
 			yield return al.AwaitResponse();
 			Loading ld = null;
-			if (al.Response == m)
+			if (al.Response == true)
 			{
 				// Empty or non-numeric text reads as 0, which the check below rejects.
 				int.TryParse(_roomNumberMin.Text, out int roomNumMin);
@@ -275,7 +273,7 @@ namespace GALTETOR.Views
 				ld.Close();
 
 				AlertView done = CommonAlertViewModel.ShowMessageSingle(gameObject, _alertView, null, UILocalize.GetLocalizedString("Dungeon_Floor_Create_Success"));
-				EventDelegate.Add(done.onOneButton, new EventDelegate.Callback(Close));
+				EventDelegate.Add(done.onOneButton, Close);
 			}
 		}
 

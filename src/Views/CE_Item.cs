@@ -34,11 +34,11 @@ namespace GALTETOR.Views
 				var items = MainMenuView.SaveData.Item.Select((x) => {
 					return x.Name;
 				});
-				var pp = Picker.MakePickerModel(items, this.gameObject, this._picker);
+				var picker = Picker.MakePickerModel(items, this.gameObject, this._picker);
 				// The picker opens scrolled to the current item, which assumes item ids match list
 				// positions.
-				pp.SetPosition(this._itemId);
-				pp.onSelected = delegate(string r, int i)
+				picker.SetPosition(this._itemId);
+				picker.onSelected = delegate(string r, int i)
 				{
 					this._itemName.SetText(r);
 					this._itemId = i;

@@ -43,7 +43,7 @@ namespace GALTETOR.Views{
 				this.FaceId = x;
 				// The sprite name is "face" plus the id padded to two digits, so 7 becomes
 				// "face07".
-				this._faceSprite.spriteName = string.Format("face" + x.ToString("00"), new object[0]);
+				this._faceSprite.spriteName = string.Format("face" + x.ToString("00"));
 			};
 		}
 
@@ -89,10 +89,10 @@ namespace GALTETOR.Views{
 		void RefreshTable(){
 			this._itemSelected.ResetAll();
 			List<string> newItems = new List<string>();
-			var q = MainMenuView.SaveData.Item.Select((x) => { return x.Name;});
-			for(var n=0;n<q.Count();n++){
+			var itemNames = MainMenuView.SaveData.Item.Select((x) => { return x.Name;});
+			for(var n=0;n<itemNames.Count();n++){
 				if(SelectedItem.Any((x) =>{ return x == n;})){
-					newItems.Add(q.ElementAt(n));
+					newItems.Add(itemNames.ElementAt(n));
 				}
 			}
 			this._itemSelected.Create(newItems.ToArray());

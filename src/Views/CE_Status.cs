@@ -46,18 +46,18 @@ namespace GALTETOR.Views
 
 		void Start(){
 			this._paramSelect.OnClick.Add(new EventDelegate(() =>{
-				var pp = Picker.MakePickerModel(this._paramTexts, this.gameObject, this._picker);
-				pp.SetPosition((int)this._parameter);
-				pp.onSelected = delegate(string r, int i){
+				var picker = Picker.MakePickerModel(this._paramTexts, this.gameObject, this._picker);
+				picker.SetPosition((int)this._parameter);
+				picker.onSelected = delegate(string r, int i){
 					this._paramSelect.SetText(r);
 					this._parameter = (Parameter)i;
 				};
 			}));
 			this._paramOperationBtn.OnClick.Add(new EventDelegate(() =>{
 
-				var pp = Picker.MakePickerModel(this._paramOpeTexts, this.gameObject, this._picker);
-				pp.SetPosition((int)this._paramOperation);
-				pp.onSelected = delegate(string r, int i){
+				var picker = Picker.MakePickerModel(this._paramOpeTexts, this.gameObject, this._picker);
+				picker.SetPosition((int)this._paramOperation);
+				picker.onSelected = delegate(string r, int i){
 					this._paramOperationBtn.SetText(r);
 					this._paramOperation = (ParameterOperation)i;
 				};

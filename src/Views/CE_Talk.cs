@@ -33,7 +33,7 @@ namespace GALTETOR.Views
 			this.FaceId = cmd.FaceId;
 			this.FaceSide = cmd.FaceSide;
 			this._faceSideSelect.Set((int)cmd.FaceSide);
-			this._faceSprite.spriteName = string.Format("face" + cmd.FaceId.ToString("00"), new object[0]);
+			this._faceSprite.spriteName = string.Format("face" + cmd.FaceId.ToString("00"));
 		}
 
 		void FaceSelect(){
@@ -43,7 +43,7 @@ namespace GALTETOR.Views
 			f.SetCursorPosition(this.FaceId);
 			f.onIconSelected = delegate (int x){
 				this.FaceId = x;
-				this._faceSprite.spriteName = string.Format("face" + x.ToString("00"), new object[0]);
+				this._faceSprite.spriteName = string.Format("face" + x.ToString("00"));
 			};
 		}
 	}

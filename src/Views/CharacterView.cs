@@ -26,20 +26,20 @@ namespace GALTETOR.Views
 		public void MakeCharacter(CharacterGraphic graphic)
 		{
 			Texture mainTexture = ResourceProvider.FindTexture(graphic.SpriteKey);
-			Texture texture = Resources.Load<Texture>("Textures/shadow");
+			Texture shadowTexture = Resources.Load<Texture>("Textures/shadow");
 			// Each material is instantiated so setting its texture or colour changes only this
 			// character, not the shared asset.
 			Material mainMaterial = Object.Instantiate(Resources.Load(string.Format("Material/{0}", "CharacterMaterial"))) as Material;
 			mainMaterial.mainTexture = mainTexture;
 			Material maskMaterial = Object.Instantiate(Resources.Load(string.Format("Material/{0}", "CharacterMaskMaterial"))) as Material;
 			maskMaterial.mainTexture = mainTexture;
-			Material material = Object.Instantiate(Resources.Load(string.Format("Material/{0}", "ShadowMaterial"))) as Material;
-			material.mainTexture = texture;
+			Material shadowMaterial = Object.Instantiate(Resources.Load(string.Format("Material/{0}", "ShadowMaterial"))) as Material;
+			shadowMaterial.mainTexture = shadowTexture;
 			// Every new character starts facing down; the shadow panel is never turned or walked.
 			CurrentDirection = Direction.Down;
 			_uvPanel.MakeCharacter(mainTexture, mainMaterial, false);
 			_maskPanel.MakeCharacter(mainTexture, maskMaterial, false);
-			_shadow.MakeCharacter(texture, material, true);
+			_shadow.MakeCharacter(shadowTexture, shadowMaterial, true);
 		}
 
 		public void ChangeDirection(Direction direction)
@@ -107,11 +107,11 @@ namespace GALTETOR.Views
 				}
 				// Half the duration goes out and half comes back; for example 0.4 gives two 0.2
 				// second tweens.
-				float attack = duration / 2f;
-				TweenPosition.Begin(base.gameObject, attack, toPos);
-				yield return new WaitForSeconds(attack);
-				TweenPosition.Begin(base.gameObject, attack, origin);
-				yield return new WaitForSeconds(attack);
+				float halfDuration = duration / 2f;
+				TweenPosition.Begin(base.gameObject, halfDuration, toPos);
+				yield return new WaitForSeconds(halfDuration);
+				TweenPosition.Begin(base.gameObject, halfDuration, origin);
+				yield return new WaitForSeconds(halfDuration);
 				IsAttacking = false;
 			}
 		}
@@ -152,11 +152,11 @@ namespace GALTETOR.Views
 					toPos = new Vector3(toPos.x - 8f, toPos.y + 8f, toPos.z);
 					break;
 				}
-				float attack = duration / 2f;
-				TweenPosition.Begin(base.gameObject, attack, toPos);
-				yield return new WaitForSeconds(attack);
-				TweenPosition.Begin(base.gameObject, attack, origin);
-				yield return new WaitForSeconds(attack);
+				float halfDuration = duration / 2f;
+				TweenPosition.Begin(base.gameObject, halfDuration, toPos);
+				yield return new WaitForSeconds(halfDuration);
+				TweenPosition.Begin(base.gameObject, halfDuration, origin);
+				yield return new WaitForSeconds(halfDuration);
 				IsAttacking = false;
 			}
 		}
@@ -173,8 +173,8 @@ namespace GALTETOR.Views
 
 		private IEnumerator FlashAnimationIterator(Color color)
 		{
-			MeshRenderer mesh = _maskPanel.GetComponent<MeshRenderer>();
-			mesh.material.color = color;
+			MeshRenderer maskRenderer = _maskPanel.GetComponent<MeshRenderer>();
+			maskRenderer.material.color = color;
 			// Puts the mask 0.02 in front of whichever is nearer of its parent or the body panel,
 			// so the flash draws over the sprite.
 			float changeZ = ((!(_maskPanel.transform.parent.localPosition.z < _uvPanel.transform.localPosition.z)) ? _uvPanel.transform.localPosition.z : _maskPanel.transform.parent.localPosition.z);
@@ -184,9 +184,9 @@ namespace GALTETOR.Views
 			// overlap and may not reach full or zero alpha.
 			for (int i = 0; i < 2; i++)
 			{
-				TweenAlpha.Begin(mesh.gameObject, 0.15f, 1f);
+				TweenAlpha.Begin(maskRenderer.gameObject, 0.15f, 1f);
 				yield return new WaitForSeconds(0.08f);
-				TweenAlpha.Begin(mesh.gameObject, 0.15f, 0f);
+				TweenAlpha.Begin(maskRenderer.gameObject, 0.15f, 0f);
 				yield return new WaitForSeconds(0.02f);
 			}
 		}
@@ -200,8 +200,8 @@ namespace GALTETOR.Views
 		{
 			// The white flash finishes before the death shake starts.
 			yield return StartCoroutine(FlashAnimationIterator(Color.white));
-			MeshRenderer mesh = _maskPanel.GetComponent<MeshRenderer>();
-			mesh.material.color = new Color(1f, 0.4f, 0.4f, 0.7f);
+			MeshRenderer maskRenderer = _maskPanel.GetComponent<MeshRenderer>();
+			maskRenderer.material.color = new Color(1f, 0.4f, 0.4f, 0.7f);
 			Vector3 pos = _maskPanel.transform.localPosition;
 			// The mask drops back to the parent's depth for the shake, so it no longer sits in
 			// front of the body.
@@ -242,17 +242,17 @@ namespace GALTETOR.Views
 
 		private IEnumerator LevelUpAnimationIterator()
 		{
-			MeshRenderer mesh = _maskPanel.GetComponent<MeshRenderer>();
+			MeshRenderer maskRenderer = _maskPanel.GetComponent<MeshRenderer>();
 			// Alpha starts at 0 so the orange glow only appears once the first tween raises it.
-			mesh.material.color = new Color(1f, 0.627451f, 0f, 0f);
+			maskRenderer.material.color = new Color(1f, 0.627451f, 0f, 0f);
 			float changeZ = ((!(_maskPanel.transform.parent.localPosition.z < _uvPanel.transform.localPosition.z)) ? _uvPanel.transform.localPosition.z : _maskPanel.transform.parent.localPosition.z);
 			changeZ -= 0.02f;
 			_maskPanel.transform.localPosition = new Vector3(_maskPanel.transform.localPosition.x, _maskPanel.transform.localPosition.y, changeZ);
 			for (int i = 0; i < 3; i++)
 			{
-				TweenAlpha.Begin(mesh.gameObject, 0.15f, 1f);
+				TweenAlpha.Begin(maskRenderer.gameObject, 0.15f, 1f);
 				yield return new WaitForSeconds(0.18f);
-				TweenAlpha.Begin(mesh.gameObject, 0.15f, 0f);
+				TweenAlpha.Begin(maskRenderer.gameObject, 0.15f, 0f);
 				yield return new WaitForSeconds(0.12f);
 			}
 		}

@@ -20,7 +20,7 @@ namespace GALTETOR.Views
 
 	    public void SetRule(bool canSave, bool canEscape)
 	    {
-	        // Height grows by 50 only for the optional buttons; the 0x74 base leaves room for Next
+	        // Height grows by 50 only for the optional buttons; the 116 base leaves room for Next
 	        // and Cancel.
 	        var height = 0;
 
@@ -51,7 +51,7 @@ namespace GALTETOR.Views
 
 	        _selectGrid.Reposition();
 	        // With both options enabled the widget is 116 + 100 = 216 high.
-	        _widget.height = 0x74 + height;
+	        _widget.height = 116 + height;
 	    }
 
 	    public Coroutine AwaitResponse()

@@ -29,8 +29,8 @@ namespace GALTETOR.Views
 		{
 			// uvSize is one tip as a fraction of the texture; a 64 pixel tip on a 512 wide texture
 			// gives 0.125.
-			uvSize.x = tipSize.x / (float)texture.width;
-			uvSize.y = tipSize.y / (float)texture.height;
+			uvSize.x = tipSize.x / texture.width;
+			uvSize.y = tipSize.y / texture.height;
 			// The renderer and mesh are made only on the first call, so later calls just rebuild
 			// the quad.
 			if (base.gameObject.GetComponent<MeshRenderer>() == null)
@@ -54,10 +54,10 @@ namespace GALTETOR.Views
 			vertices.Add(basepos + new Vector3(1f, 0f, 0f));
 			vertices.Add(basepos + new Vector3(1f, 1f, 0f));
 			// UV origin is bottom-left, so row index counts up from the bottom of the texture.
-			uv.Add(new Vector2((float)xIndex * uvSize.x, (float)yIndex * uvSize.y));
-			uv.Add(new Vector2((float)xIndex * uvSize.x, (float)yIndex * uvSize.y + uvSize.y));
-			uv.Add(new Vector2((float)xIndex * uvSize.x + uvSize.x, (float)yIndex * uvSize.y));
-			uv.Add(new Vector2((float)xIndex * uvSize.x + uvSize.x, (float)yIndex * uvSize.y + uvSize.y));
+			uv.Add(new Vector2(xIndex * uvSize.x, yIndex * uvSize.y));
+			uv.Add(new Vector2(xIndex * uvSize.x, yIndex * uvSize.y + uvSize.y));
+			uv.Add(new Vector2(xIndex * uvSize.x + uvSize.x, yIndex * uvSize.y));
+			uv.Add(new Vector2(xIndex * uvSize.x + uvSize.x, yIndex * uvSize.y + uvSize.y));
 			// Two triangles, 0-1-2 and 1-3-2, cover the unit quad.
 			triangles.Add(count);
 			triangles.Add(count + 1);
@@ -70,14 +70,14 @@ namespace GALTETOR.Views
 		public void UpdatePanel(int number)
 		{
 			mesh.Clear();
-			System.Collections.Generic.List<Vector3> list = new System.Collections.Generic.List<Vector3>();
-			System.Collections.Generic.List<Vector2> list2 = new System.Collections.Generic.List<Vector2>();
-			System.Collections.Generic.List<int> list3 = new System.Collections.Generic.List<int>();
+			System.Collections.Generic.List<Vector3> vertices = new System.Collections.Generic.List<Vector3>();
+			System.Collections.Generic.List<Vector2> uv = new System.Collections.Generic.List<Vector2>();
+			System.Collections.Generic.List<int> triangles = new System.Collections.Generic.List<int>();
 			// The atlas is read as eight columns wide; number 11 picks column 3, row 1.
-			MakePanel(Vector3.zero, list, list2, list3, number % 8, number / 8);
-			mesh.vertices = list.ToArray();
-			mesh.uv = list2.ToArray();
-			mesh.triangles = list3.ToArray();
+			MakePanel(Vector3.zero, vertices, uv, triangles, number % 8, number / 8);
+			mesh.vertices = vertices.ToArray();
+			mesh.uv = uv.ToArray();
+			mesh.triangles = triangles.ToArray();
 			mesh.RecalculateNormals();
 		}
 	}

@@ -17,8 +17,7 @@ namespace GALTETOR.Views
 		{
 			// A tile step is 81 units with a small inset; z -0.05 keeps the item in front of the
 			// floor.
-			Vector3 localPosition = new Vector3(13f + 81f * pos.x, 12f + 81f * pos.y, -0.05f);
-			base.transform.localPosition = localPosition;
+			base.transform.localPosition = new Vector3(13f + 81f * pos.x, 12f + 81f * pos.y, -0.05f);
 		}
 	}
 }

@@ -21,8 +21,7 @@ namespace GALTETOR.Views
 			{
 				// The map moves opposite the player, 81 units per tile, so the given tile stays at
 				// a fixed screen spot.
-				Vector2 vector = new Vector2(-42.1f - 81f * position.x, 130f - 81f * position.y);
-				StartCoroutine(Scroll(vector, duration));
+				StartCoroutine(Scroll(new Vector2(-42.1f - 81f * position.x, 130f - 81f * position.y), duration));
 			}
 		}
 
@@ -38,13 +37,8 @@ namespace GALTETOR.Views
 
 		public void MakeDungeon(FloorModel floor)
 		{
-			string map = floor.Map;
-			string obj = floor.Object;
-			Position initialPosition = floor.InitialPosition;
-			int dungeonTheme = floor.DungeonTheme;
-			bool boss = floor.Boss;
-			ScrollView(initialPosition, 0f);
-			MakeDungeon(map, obj, dungeonTheme, boss);
+			ScrollView(floor.InitialPosition, 0f);
+			MakeDungeon(floor.Map, floor.Object, floor.DungeonTheme, floor.Boss);
 		}
 
 		public void MakeDungeon(string map, string obj, int theme, bool boss)

@@ -152,27 +152,27 @@ namespace GALTETOR.Views {
             if (_mapModel[pos.x, pos.y] != 2) {
                 return false;
             }
-            int v = 0;
+            int floorNeighbours = 0;
             if (_mapModel[pos.x - 1, pos.y] == 2) {
-                v++;
+                floorNeighbours++;
             }
             if (_mapModel[pos.x + 1, pos.y] == 2) {
-                v++;
+                floorNeighbours++;
             }
             if (_mapModel[pos.x, pos.y - 1] == 2) {
-                v++;
+                floorNeighbours++;
             }
             if (_mapModel[pos.x, pos.y + 1] == 2) {
-                v++;
+                floorNeighbours++;
             }
 
             // A floor cell counts as room when at least three of its four neighbours are floor, or
             // exactly two that form a corner. A cell between two opposite floor cells, or with one
             // or none, returns false, so the flood fill never spreads through it.
-            if (v >= 3) { return true; }
+            if (floorNeighbours >= 3) { return true; }
             // Unequal opposite pairs mean exactly one of left/right and one of up/down is floor,
             // which is an L-shaped corner rather than a straight line.
-            if (v == 2 && (_mapModel[pos.x - 1, pos.y] != _mapModel[pos.x + 1, pos.y] && _mapModel[pos.x, pos.y - 1] != _mapModel[pos.x, pos.y + 1])) {
+            if (floorNeighbours == 2 && (_mapModel[pos.x - 1, pos.y] != _mapModel[pos.x + 1, pos.y] && _mapModel[pos.x, pos.y - 1] != _mapModel[pos.x, pos.y + 1])) {
                 return true;
             }
 
@@ -210,7 +210,7 @@ namespace GALTETOR.Views {
             // newline at index 5, giving (5-1)/2+1 = 3 columns. Height is the newline count plus
             // one, so a trailing newline adds an empty row.
             screenSize.x = (map.IndexOf("\n") - 1) / 2 + 1;
-            screenSize.y = map.Length - map.Replace("\n".ToString(), string.Empty).Length + 1;
+            screenSize.y = map.Length - map.Replace("\n", string.Empty).Length + 1;
 
             map = map.Replace(",", string.Empty);
             map = map.Replace("\n", string.Empty);
@@ -318,16 +318,16 @@ namespace GALTETOR.Views {
             // Panels were appended column by column (x outer, y inner), four vertices each, so a
             // cell's first vertex is (x * height + y) * 4. With height 2, cell (1,0) starts at
             // vertex 8. This must match the loop order in MakeMiniMap.
-            int _index = (int)(x * screenSize.y + y) * 4;
+            int vertexIndex = (int)(x * screenSize.y + y) * 4;
 
             int yIndex = 0;
             // Only the first two vertices' left and bottom UV edges are pulled inward by a small
             // offset; the right and top edges sit exactly on the tile boundary. ChangePanel always
             // samples tile row 0.
-            _fillUv[_index + 0] = new Vector2((xIndex) * uvSize.x + 0.003f, (yIndex) * uvSize.y + 0.004f);//BL
-            _fillUv[_index + 1] = new Vector2((xIndex) * uvSize.x + 0.003f, (yIndex) * uvSize.y + uvSize.y);//TL
-            _fillUv[_index + 2] = new Vector2((xIndex) * uvSize.x + uvSize.x, (yIndex) * uvSize.y + 0.004f);//BR
-            _fillUv[_index + 3] = new Vector2((xIndex) * uvSize.x + uvSize.x, (yIndex) * uvSize.y + uvSize.y);//TR                    
+            _fillUv[vertexIndex + 0] = new Vector2((xIndex) * uvSize.x + 0.003f, (yIndex) * uvSize.y + 0.004f);//BL
+            _fillUv[vertexIndex + 1] = new Vector2((xIndex) * uvSize.x + 0.003f, (yIndex) * uvSize.y + uvSize.y);//TL
+            _fillUv[vertexIndex + 2] = new Vector2((xIndex) * uvSize.x + uvSize.x, (yIndex) * uvSize.y + 0.004f);//BR
+            _fillUv[vertexIndex + 3] = new Vector2((xIndex) * uvSize.x + uvSize.x, (yIndex) * uvSize.y + uvSize.y);//TR                    
 
             mesh.uv = _fillUv;
         }
@@ -355,14 +355,14 @@ namespace GALTETOR.Views {
                 gameObject.SetActive(true);
                 // Large view stretches the whole floor to 550 units per axis. A 50-wide floor
                 // gives a scale of 11.
-                transform.localScale = (Vector2)new Vector2((float)550 / screenSize.x, (float)550 / screenSize.y);
+                transform.localScale = new Vector2(550f / screenSize.x, 550f / screenSize.y);
             } else if (CurrenetControl == MiniMapControl.Large) {
                 CurrenetControl = MiniMapControl.Hidden;
                 gameObject.SetActive(false);
             } else if (CurrenetControl == MiniMapControl.Hidden) {
                 CurrenetControl = MiniMapControl.Normal;
                 gameObject.SetActive(true);
-                transform.localScale = (Vector2)new Vector2((float)3.4, (float)3.4);
+                transform.localScale = new Vector2(3.4f, 3.4f);
             }
         }
 
@@ -409,8 +409,8 @@ namespace GALTETOR.Views {
                     _itemsModel[x, y] = 0;
                 }
             }
-            foreach (DungeonItemModel items1 in items) {
-                Position pos = items1.CurrentPosition;
+            foreach (DungeonItemModel item in items) {
+                Position pos = item.CurrentPosition;
                 _itemsModel[pos.x, pos.y] = 1;
             }
             for (int x = 0; x < screenSize.x; x++) {
@@ -436,8 +436,8 @@ namespace GALTETOR.Views {
         public void RegistItemPosition(List<DungeonItemModel> items) {
             // Only records items without redrawing. The icon appears when the cell is next drawn
             // while open.
-            foreach (DungeonItemModel items1 in items) {
-                Position pos = items1.CurrentPosition;
+            foreach (DungeonItemModel item in items) {
+                Position pos = item.CurrentPosition;
                 _itemsModel[pos.x, pos.y] = 1;
             }
         }

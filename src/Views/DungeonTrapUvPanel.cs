@@ -28,8 +28,8 @@ namespace GALTETOR.Views
 		public void MakeTrap(int number)
 		{
 			// uvSize is one tip as a fraction of the texture size.
-			uvSize.x = tipSize.x / (float)texture.width;
-			uvSize.y = tipSize.y / (float)texture.height;
+			uvSize.x = tipSize.x / texture.width;
+			uvSize.y = tipSize.y / texture.height;
 			// The renderer and mesh are made only on the first call; later calls only rebuild the
 			// quad.
 			if (base.gameObject.GetComponent<MeshRenderer>() == null)
@@ -50,10 +50,10 @@ namespace GALTETOR.Views
 			vertices.Add(basepos + new Vector3(0f, 1f, 0f));
 			vertices.Add(basepos + new Vector3(1f, 0f, 0f));
 			vertices.Add(basepos + new Vector3(1f, 1f, 0f));
-			uv.Add(new Vector2((float)xIndex * uvSize.x, (float)yIndex * uvSize.y));
-			uv.Add(new Vector2((float)xIndex * uvSize.x, (float)yIndex * uvSize.y + uvSize.y));
-			uv.Add(new Vector2((float)xIndex * uvSize.x + uvSize.x, (float)yIndex * uvSize.y));
-			uv.Add(new Vector2((float)xIndex * uvSize.x + uvSize.x, (float)yIndex * uvSize.y + uvSize.y));
+			uv.Add(new Vector2(xIndex * uvSize.x, yIndex * uvSize.y));
+			uv.Add(new Vector2(xIndex * uvSize.x, yIndex * uvSize.y + uvSize.y));
+			uv.Add(new Vector2(xIndex * uvSize.x + uvSize.x, yIndex * uvSize.y));
+			uv.Add(new Vector2(xIndex * uvSize.x + uvSize.x, yIndex * uvSize.y + uvSize.y));
 			triangles.Add(count);
 			triangles.Add(count + 1);
 			triangles.Add(count + 2);
@@ -65,15 +65,15 @@ namespace GALTETOR.Views
 		public void UpdatePanel(int number)
 		{
 			mesh.Clear();
-			System.Collections.Generic.List<Vector3> list = new System.Collections.Generic.List<Vector3>();
-			System.Collections.Generic.List<Vector2> list2 = new System.Collections.Generic.List<Vector2>();
-			System.Collections.Generic.List<int> list3 = new System.Collections.Generic.List<int>();
+			System.Collections.Generic.List<Vector3> vertices = new System.Collections.Generic.List<Vector3>();
+			System.Collections.Generic.List<Vector2> uv = new System.Collections.Generic.List<Vector2>();
+			System.Collections.Generic.List<int> triangles = new System.Collections.Generic.List<int>();
 			// Number picks the column only; row is always 0, so the number must stay within the
 			// atlas width.
-			MakePanel(Vector3.zero, list, list2, list3, number, 0);
-			mesh.vertices = list.ToArray();
-			mesh.uv = list2.ToArray();
-			mesh.triangles = list3.ToArray();
+			MakePanel(Vector3.zero, vertices, uv, triangles, number, 0);
+			mesh.vertices = vertices.ToArray();
+			mesh.uv = uv.ToArray();
+			mesh.triangles = triangles.ToArray();
 			mesh.RecalculateNormals();
 		}
 	}

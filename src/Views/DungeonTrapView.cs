@@ -19,8 +19,7 @@ namespace GALTETOR.Views
 
 		public void SetPosition(Position pos)
 		{
-			Vector3 localPosition = new Vector3(13f + 81f * pos.x, 12f + 81f * pos.y, -0.05f);
-			base.transform.localPosition = localPosition;
+			base.transform.localPosition = new Vector3(13f + 81f * pos.x, 12f + 81f * pos.y, -0.05f);
 		}
 
 		public void ShowTrap()

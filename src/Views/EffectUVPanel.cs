@@ -192,8 +192,7 @@ namespace GALTETOR.Views
             }
             while (true)
             {
-                int idx = _frame++;
-                ChangePanel(idx);
+                ChangePanel(_frame++);
                 // Each frame lasts FrameRate hundredths of a second; a FrameRate of 5 gives 0.05 s
                 // per frame.
                 yield return new WaitForSeconds(0.01f * _frameRate);
@@ -262,16 +261,16 @@ namespace GALTETOR.Views
         }
         
         
-        private void ChangePanel(int walk)
+        private void ChangePanel(int frame)
         {
             Vector2[] uvs = mesh.uv;
             
-            // Selects frame walk along the bottom row; frame 3 with uvSize.x 0.125 spans u 0.375
+            // Selects frame `frame` along the bottom row; frame 3 with uvSize.x 0.125 spans u 0.375
             // to 0.5.
-            uvs[0] = new Vector2(walk * uvSize.x, 0);
-            uvs[1] = new Vector2(walk * uvSize.x, uvSize.y);
-            uvs[2] = new Vector2(walk * uvSize.x + uvSize.x, 0);
-            uvs[3] = new Vector2(walk * uvSize.x + uvSize.x, uvSize.y);
+            uvs[0] = new Vector2(frame * uvSize.x, 0);
+            uvs[1] = new Vector2(frame * uvSize.x, uvSize.y);
+            uvs[2] = new Vector2(frame * uvSize.x + uvSize.x, 0);
+            uvs[3] = new Vector2(frame * uvSize.x + uvSize.x, uvSize.y);
             mesh.uv = uvs;
         }
     }

@@ -155,12 +155,12 @@ namespace GALTETOR.Views {
         /// <summary>
         /// Choosing the kind already shown does nothing, so its editor and unsaved input stay.
         /// </summary>
-        void CreateCommandEdit(DataModels.CommandName c) {
-            if (c == this.CurrentCommandName) {
+        void CreateCommandEdit(DataModels.CommandName commandName) {
+            if (commandName == this.CurrentCommandName) {
                 return;
             }
 
-            this.CurrentCommandName = c;
+            this.CurrentCommandName = commandName;
             // The outgoing editor's values are saved into the model before it is destroyed, so
             // data typed for the previous kind stays in that kind's own field. Command.Name is
             // then set by whichever readEdit runs last.
@@ -174,7 +174,7 @@ namespace GALTETOR.Views {
                 Destroy(t.gameObject);
             }
 
-            if (c == DataModels.CommandName.Talk) {
+            if (commandName == DataModels.CommandName.Talk) {
                 var ce = this.Create<CE_Talk>(this._commandContainer, this._ceTalkPrefab);
                 ce.Set(this.CurrentModel.Command.Talk);
                 // Each readEdit builds a fresh object from the editor and also sets Command.Name,
@@ -189,7 +189,7 @@ namespace GALTETOR.Views {
                 };
             }
 
-            if (c == DataModels.CommandName.Message) {
+            if (commandName == DataModels.CommandName.Message) {
                 var ce = this.Create<CE_Message>(this._commandContainer, this._ceMessagePrefab);
                 ce.Set(this.CurrentModel.Command.Message);
                 this.readEdit = () => {
@@ -200,7 +200,7 @@ namespace GALTETOR.Views {
                 };
             }
 
-            if (c == DataModels.CommandName.Picture) {
+            if (commandName == DataModels.CommandName.Picture) {
                 var ce = this.Create<CE_Picture>(this._commandContainer, this._cePicturePrefab);
                 ce.Set(this.CurrentModel.Command.Picture);
                 this.readEdit = () => {
@@ -212,7 +212,7 @@ namespace GALTETOR.Views {
                 };
             }
 
-            if (c == DataModels.CommandName.Item) {
+            if (commandName == DataModels.CommandName.Item) {
                 var ce = this.Create<CE_Item>(this._commandContainer, this._ceItemPrefab);
                 ce.Set(this.CurrentModel.Command.Item);
                 this.readEdit = () => {
@@ -225,7 +225,7 @@ namespace GALTETOR.Views {
                 };
             }
 
-            if (c == DataModels.CommandName.Status) {
+            if (commandName == DataModels.CommandName.Status) {
                 var ce = this.Create<CE_Status>(this._commandContainer, this._ceStatusPrefab);
                 ce.Set(this.CurrentModel.Command.Status);
                 this.readEdit = () => {
@@ -239,7 +239,7 @@ namespace GALTETOR.Views {
                 };
             }
 
-            if (c == DataModels.CommandName.Shop) {
+            if (commandName == DataModels.CommandName.Shop) {
                 var ce = this.Create<CE_Shop>(this._commandContainer, this._ceShopPrefab);
                 ce.Set(this.CurrentModel.Command.Shop);
                 this.readEdit = () => {

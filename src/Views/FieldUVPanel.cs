@@ -103,7 +103,7 @@ namespace GALTETOR.Views
             screenSize.x = (map.IndexOf("\n") - 1) / 2 + 1;
             // Height is the newline count plus one, so a trailing newline adds an extra row.
             screenSize.y = map.Length -
-                map.Replace("\n".ToString(), string.Empty).Length + 1;
+                map.Replace("\n", string.Empty).Length + 1;
             map = map.Replace(",", string.Empty);
             map = map.Replace("\n", string.Empty);
             for (int x = 0; x < screenSize.x; x++)

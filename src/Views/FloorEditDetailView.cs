@@ -189,8 +189,8 @@ namespace GALTETOR.Views
                 return;
             // The row index counts the selected table's rows: the selected monsters in save-data
             // order, each once, as RefreshMonsterTables lists them.
-            var ele = MainMenuView.SaveData.Monster.Where(x => SelectedMonster.Any(y => y == x.Id)).ElementAt(_monsterSelected.Current.Value).Id;
-            SelectedMonster.Remove(ele);
+            var monsterId = MainMenuView.SaveData.Monster.Where(x => SelectedMonster.Any(y => y == x.Id)).ElementAt(_monsterSelected.Current.Value).Id;
+            SelectedMonster.Remove(monsterId);
             RefreshMonsterTables();
         }
 
@@ -210,7 +210,7 @@ namespace GALTETOR.Views
 
             // The list is sorted by id after the tables are built, so a newly added id only takes
             // its sorted place from the next refresh on.
-            SelectedMonster = SelectedMonster.Select(x => new { x }).OrderBy(x => x.x).Select(x => x.x).ToList();
+            SelectedMonster = SelectedMonster.OrderBy(x => x).ToList();
         }
 
         void AddItem()
@@ -227,8 +227,8 @@ namespace GALTETOR.Views
         {
             if (!_itemSelected.Current.HasValue)
                 return;
-            var ele = MainMenuView.SaveData.Item.Where(x => SelectedItem.Any(y => y == x.Id)).ElementAt(_itemSelected.Current.Value).Id;
-            SelectedItem.Remove(ele);
+            var itemId = MainMenuView.SaveData.Item.Where(x => SelectedItem.Any(y => y == x.Id)).ElementAt(_itemSelected.Current.Value).Id;
+            SelectedItem.Remove(itemId);
             RefreshItemTables();
         }
 
@@ -244,7 +244,7 @@ namespace GALTETOR.Views
             _itemLineUp.Create(MainMenuView.SaveData.Item.Select(x => string.Format("[888888]({0})[000000]{1}", x.Level, x.Name)).ToArray());
             _itemLineUp.ColorApply();
 
-            SelectedItem = SelectedItem.Select(x => new { x }).OrderBy(x => x.x).Select(x => x.x).ToList();
+            SelectedItem = SelectedItem.OrderBy(x => x).ToList();
         }
 
         void AddTrap()

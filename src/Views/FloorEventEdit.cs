@@ -39,11 +39,9 @@ namespace GALTETOR.Views
 
         private void Create(System.Collections.Generic.List<EventModel> events)
         {
-            // A local copy is taken so each cell's closures capture their own event.
             foreach (var e in events)
             {
-                var ee = e;
-                CreateCell(ee);
+                CreateCell(e);
             }
 
             EventDelegate.Add(_addButton.onClick, AddEvent);
@@ -164,8 +162,7 @@ namespace GALTETOR.Views
 
         void DeleteEvent(EventModel model)
         {
-            var floorEvents = CurrentModel.FloorEvents;
-            floorEvents.RemoveAll(v => v.Hash == model.Hash);
+            CurrentModel.FloorEvents.RemoveAll(v => v.Hash == model.Hash);
         }
     }
 }

@@ -18,8 +18,7 @@ namespace GALTETOR.Views
 		{
 			// Each call loads the prefab and creates a new instance.
 			GameObject prefab = Resources.Load("Prefabs/UIParts/LoadingMini") as GameObject;
-			var view = obj.Create<LoadingMini>(prefab);
-			return view;
+			return obj.Create<LoadingMini>(prefab);
 		}
 
 		public void Close()
