@@ -171,11 +171,11 @@ namespace GALTETOR.Views
         /// Plays the hide animation and runs the action after 0.3 seconds, so the editor opens only
         /// once the menu has slid away.
         /// </summary>
-        IEnumerator HideMenu(System.Action a)
+        IEnumerator HideMenu(System.Action onHidden)
         {
             _menuAnimation.Play("HideMainUIAnimation");
             yield return new WaitForSeconds(0.3f);
-            a();
+            onHidden();
         }
 
         /// <summary>
@@ -210,12 +210,11 @@ namespace GALTETOR.Views
 
         IEnumerator BackTitle()
         {
-            bool confirmFlag = true;
             // Back_Title_Confirm asks for confirmation; nothing is discarded unless the response
             // is true.
             var al = CommonAlertViewModel.ShowMessageDouble(gameObject, _alertView, message: UL.G("Back_Title_Confirm"));
             yield return al.AwaitResponse();
-            if(al.Response == confirmFlag)
+            if(al.Response == true)
             {
                 //プロジェクトデータを破棄する。
                 DestroyImmediate(GameObject.Find("ProjectData"));
@@ -262,8 +261,8 @@ namespace GALTETOR.Views
         {
             var list = new string[]{"shop","title","town1"};
 
-            var seed = new System.Random();
-            var index = seed.Next(0, list.Length);
+            var random = new System.Random();
+            var index = random.Next(0, list.Length);
 
             return list[index];
         }

@@ -80,16 +80,16 @@ namespace GALTETOR.Views
         /// Builds the menu buttons once from the dungeon's rules; a null model is replaced with a
         /// default one so the fixed buttons are still created.
         /// </summary>
-        public void SetRule(GALTETOR.DataModels.DungeonModel d)
+        public void SetRule(GALTETOR.DataModels.DungeonModel dungeon)
         {
-            if (d == null)
+            if (dungeon == null)
             {
-                d = new GALTETOR.DataModels.DungeonModel();
+                dungeon = new GALTETOR.DataModels.DungeonModel();
             }
 
             // Extra height added to the main widget, 50 for each optional button (save, escape)
             // shown.
-            int buttonCount = 0;
+            int extraHeight = 0;
 
             var itemButton = _menuGrid.Create<ButtonWithLabel>(_menuButtonPrefab);
             itemButton.SetText(UILocalize.GetLocalizedString("Dungeon_Menu_Item"));
@@ -105,22 +105,22 @@ namespace GALTETOR.Views
 
             // Save and escape buttons exist only when the dungeon turns them on, so the button
             // order depends on these switches.
-            if (d.Save == GALTETOR.DataModels.Allow.Always)
+            if (dungeon.Save == GALTETOR.DataModels.Allow.Always)
             {
                 var saveButton = _menuGrid.Create<ButtonWithLabel>(_menuButtonPrefab);
                 saveButton.SetText(UILocalize.GetLocalizedString("Dungeon_Menu_Save"));
                 EventDelegate.Add(saveButton.OnClick, OnSaveButton);
 
-                buttonCount += 50;
+                extraHeight += 50;
             }
 
-            if (d.Escape == GALTETOR.DataModels.Allow.Always)
+            if (dungeon.Escape == GALTETOR.DataModels.Allow.Always)
             {
                 var escapeButton = _menuGrid.Create<ButtonWithLabel>(_menuButtonPrefab);
                 escapeButton.SetText(UILocalize.GetLocalizedString("Dungeon_Menu_Escape"));
                 EventDelegate.Add(escapeButton.OnClick, OnEscapeButton);
 
-                buttonCount += 50;
+                extraHeight += 50;
             }
 
             var closeButton = _menuGrid.Create<ButtonWithLabel>(_menuButtonPrefab);
@@ -134,7 +134,7 @@ namespace GALTETOR.Views
 
             // Example: with both save and escape on, the height is 216 + 100 = 316; with neither
             // it stays 216.
-            _mainWidget.height = 216 + buttonCount;
+            _mainWidget.height = 216 + extraHeight;
         }
 
         void Start()
@@ -276,16 +276,15 @@ namespace GALTETOR.Views
         /// Asks to confirm, writes the restore info and saves; the callback runs only after a
         /// successful save and the done message is closed, so a refusal or a failed save skips it.
         /// </summary>
-        public IEnumerator SaveConfirmIterator(bool stair, System.Action c)
+        public IEnumerator SaveConfirmIterator(bool stair, System.Action onSaved)
         {
             // Only an affirmative answer saves; any other response ends the coroutine without
             // saving.
-            bool response = true;
 
             var mes = stair ? UILocalize.GetLocalizedString("Dungeon_Stairs_Save_Confirm") : UILocalize.GetLocalizedString("Play_Save_Confirm");
             var al = GALTETOR.DataModels.CommonAlertViewModel.ShowMessageDouble(gameObject, _alertView, null, mes);
             yield return al.AwaitResponse();
-            if (al.Response == response)
+            if (al.Response == true)
             {
                 GALTETOR.Play.PlayManager.PlayingData.DungeonRestoreInfo = new GALTETOR.Play.DungeonRestoreInfo
                 {
@@ -308,9 +307,9 @@ namespace GALTETOR.Views
                     var done = GALTETOR.DataModels.CommonAlertViewModel.ShowMessageSingle(gameObject, _alertView, null, UILocalize.GetLocalizedString("Play_Save_Done"));
                     yield return done.AwaitResponse();
 
-                    if (c != null)
+                    if (onSaved != null)
                     {
-                        c();
+                        onSaved();
                     }
                 }
             }
@@ -329,13 +328,11 @@ namespace GALTETOR.Views
         /// </summary>
         IEnumerator EscapeConfirmIterator()
         {
-            bool response = true;
-
             var mes = UILocalize.GetLocalizedString("Dungeon_Escape_Confirm");
             var al = GALTETOR.DataModels.CommonAlertViewModel.ShowMessageDouble(gameObject, _alertView, null, mes);
             yield return al.AwaitResponse();
 
-            if (al.Response == response)
+            if (al.Response == true)
             {
                 EventDelegate.Execute(OnEscapeDungeon);
             }
@@ -403,9 +400,9 @@ namespace GALTETOR.Views
                         ItemUseConfirm(item);
 
                         // refresh hilight state
-                        foreach (var bci in _allItemButton)
+                        foreach (var button in _allItemButton)
                         {
-                            bci.Hilight(false);
+                            button.Hilight(false);
                         }
                         itemCell.Hilight(true);
                     });

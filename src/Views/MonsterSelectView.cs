@@ -55,8 +55,7 @@ namespace GALTETOR.Views
             {
                 if (Input.GetMouseButtonUp(0))
                 {
-                    Vector3 vec = Input.mousePosition;
-                    Vector2 clickPosition = Camera.main.ScreenToWorldPoint(vec);
+                    Vector2 clickPosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
                     // Converts the world-space tap into grid pixels so that integer division by
                     // the cell size (150 by 134) yields the column and row; taps outside the 4 by

@@ -134,7 +134,7 @@ namespace GALTETOR.Views
                 {
                     // The done dialog is not awaited, so the list refetch starts while it is still
                     // showing.
-                    al = CommonAlertViewModel.ShowMessageSingle(this.gameObject, _alertView,
+                    CommonAlertViewModel.ShowMessageSingle(this.gameObject, _alertView,
                                 null, UILocalize.GetLocalizedString("My_Posted_Game_Remove_Done"));
                     // Web上から再取得
                     StartCoroutine(Initialize());

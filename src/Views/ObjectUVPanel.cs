@@ -114,7 +114,7 @@ namespace GALTETOR.Views
 			//横連結ブロック数を取得
 			screenSize.x = (obj.IndexOf("\n")-1)/2 + 1;
 			//縦連結ブロック数を取得
-			screenSize.y = obj.Length-obj.Replace("\n".ToString(), string.Empty).Length + 1;
+			screenSize.y = obj.Length-obj.Replace("\n", string.Empty).Length + 1;
 			obj = obj.Replace(",",string.Empty);
 			obj = obj.Replace("\n",string.Empty);
 			

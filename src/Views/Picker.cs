@@ -62,10 +62,10 @@ namespace GALTETOR.Views {
 				// The index comes from the first child that carries a UILabel. If none has one,
 				// the values from the previous centering stay as they were.
 				foreach(Transform t in centeredObject.transform){
-					UILabel component = t.GetComponent<UILabel>();
-					if(component != null){
-						this.CurrentText = component.text;
-						this.CurrentIndex = new int?(this._grid.GetIndex(centeredObject.transform));
+					UILabel label = t.GetComponent<UILabel>();
+					if(label != null){
+						this.CurrentText = label.text;
+						this.CurrentIndex = this._grid.GetIndex(centeredObject.transform);
 						break;
 					}
 				}
@@ -89,8 +89,8 @@ namespace GALTETOR.Views {
 			this.Length = target.Length;
 			foreach(string element in target){
 				var newElement = NGUITools.AddChild(_grid.gameObject, this._element);
-				var text = newElement.GetComponentInChildren<UILabel>();
-				text.GetComponent<UILabel>().text = element;
+				var label = newElement.GetComponentInChildren<UILabel>();
+				label.text = element;
 				this._grid.AddChild(newElement.transform);
 				
 			}
@@ -125,11 +125,11 @@ namespace GALTETOR.Views {
 		}
 
 		public static Picker MakePickerModel(IEnumerable strings, GameObject root, GameObject picker, bool deleteButton){
-			var newCreator = NGUITools.AddChild(root, picker);
-			var pp = newCreator.GetComponent<Picker>();
-			pp.SetElements(strings);
-			pp.DeleteButton.gameObject.SetActive(deleteButton);
-			return pp;
+			var pickerObject = NGUITools.AddChild(root, picker);
+			var newPicker = pickerObject.GetComponent<Picker>();
+			newPicker.SetElements(strings);
+			newPicker.DeleteButton.gameObject.SetActive(deleteButton);
+			return newPicker;
 		}
 	}
 }

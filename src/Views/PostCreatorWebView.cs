@@ -246,7 +246,7 @@ namespace GALTETOR.Views
             _ticketLabel.text = TitlePage.UserProfile.PostTicket.ToString();
 
             // シンプルヘルプ表示
-            SimpleHelpManager.PlaySimpleHelp(this, "PostProduct");
+            SimpleHelpManager.PlaySimpleHelp(this, SimpleHelpTypeKey.PostProduct);
         }
 
         /// <summary>

@@ -23,11 +23,10 @@ namespace GALTETOR.Views
 
 		IEnumerator ResetDatabaseConfirm()
 		{
-			var flag = true;
 			var al = CommonAlertViewModel.ShowMessageDouble(gameObject, _alertView, null, UILocalize.GetLocalizedString("Database_Reset_Confirm"));
 			yield return al.AwaitResponse();
 			// The data is cleared only when the user confirms.
-			if(al.Response == flag)
+			if(al.Response == true)
 			{
 				// Each list is rebuilt holding a single default entry rather than left empty.
 				MainMenuView.SaveData.Monster = new System.Collections.Generic.List<MonsterModel>();

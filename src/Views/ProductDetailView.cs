@@ -171,10 +171,10 @@ namespace GALTETOR.Views
         /// <summary>
         /// スクリーンショット取得
         /// </summary>
-        IEnumerator GetScreenshot (int num, UITexture tar)
+        IEnumerator GetScreenshot (int num, UITexture texture)
         {
             var ss = CreatorWebAPIs.ScreenShot(CurrentModel.RpgId, num);
-            var ld = tar.LoadingOnMini();
+            var ld = texture.LoadingOnMini();
             // Raised depth keeps the loading indicator drawn above the screenshot.
             ld.GetComponent<UIPanel>().depth = 120;
             yield return ss;
@@ -182,7 +182,7 @@ namespace GALTETOR.Views
             if (ss.error == null)
             {
                 var ss_data = JsonFx.Json.JsonReader.Deserialize<GetScreenShotResponse>(ss.text);
-                tar.SetTexture(ss_data.screenshot);
+                texture.SetTexture(ss_data.screenshot);
                 if (num == 1)
                 {
                     // Only the first screenshot is kept, for sharing and for the downloaded-list
@@ -223,21 +223,21 @@ namespace GALTETOR.Views
                     var data = JsonFx.Json.JsonReader.Deserialize<GetDataResponse>(dl.text);
 
                     // ダウンロードリストに追記
-                    var p = new DownloadProductModel();
-                    p.GameTitle = CurrentModel.GameTitle;
-                    p.Author = CurrentModel.Author;
-                    p.RpgId = CurrentModel.RpgId;
+                    var product = new DownloadProductModel();
+                    product.GameTitle = CurrentModel.GameTitle;
+                    product.Author = CurrentModel.Author;
+                    product.RpgId = CurrentModel.RpgId;
                     // Screenshot1 is empty if the first screenshot had not finished loading yet.
-                    p.Screenshot = CurrentModel.Screenshot1;
-                    p.AccessCode = CurrentModel.AccessCode;
+                    product.Screenshot = CurrentModel.Screenshot1;
+                    product.AccessCode = CurrentModel.AccessCode;
                     // A random name keeps files unique even when the same game is downloaded more
                     // than once.
-                    p.FileName = SaveFunction.RandomFilename(15);
-                    TitlePage.UserProfile.DownloadProduct.Add(p);
+                    product.FileName = SaveFunction.RandomFilename(15);
+                    TitlePage.UserProfile.DownloadProduct.Add(product);
                     TitlePage.UserProfile.Apply();
 
                     // ダウンロードしたゲームを保存
-                    SaveFunction.Write(data.data, p.FileName);
+                    SaveFunction.Write(data.data, product.FileName);
 
                     // ダウンロードしたゲームをプレイ
                     al = CommonAlertViewModel.ShowMessageDouble(this.gameObject, _alertView,
@@ -247,7 +247,7 @@ namespace GALTETOR.Views
                     {
                         // The game is read back from the saved file, the same way the downloaded
                         // list plays it.
-                        var playdata = SaveFunction.Read(p.FileName);
+                        var playdata = SaveFunction.Read(product.FileName);
                         playdata = GALTETOR.DataModels.CryptedFunction.DecryptString(playdata);
 
                         var failed = false;

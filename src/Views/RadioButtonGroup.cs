@@ -20,21 +20,21 @@ namespace GALTETOR.Views
 			// 99999 marks that nothing is selected yet, so the first Set to any real index goes
 			// through.
 			this.Current = 99999;
-			RadioButton[] b = new RadioButton[this.transform.GetChildCount()];
-			int num = 0;
+			RadioButton[] buttons = new RadioButton[this.transform.GetChildCount()];
+			int index = 0;
 			foreach(Transform t in this.transform){
 				// Every direct child must hold a "RadioButton" child with the component on it, or
 				// this throws.
 				Transform radioButton = t.Find("RadioButton");
 				RadioButton btn = radioButton.gameObject.GetComponent<RadioButton>();
-				btn.Index = num;
+				btn.Index = index;
 				btn.onClick.Add(new EventDelegate(() => {
 					MemberClick(btn.Index);
 				}));
-				b[num] = btn;
-				num++;
+				buttons[index] = btn;
+				index++;
 			}
-			Buttons = b;
+			Buttons = buttons;
 		}
 
 		void MemberClick(int index){
@@ -51,8 +51,8 @@ namespace GALTETOR.Views
 			EventDelegate.Execute(this.onSelect);
 		}
 
-		public void Set(int n){
-			MemberClick(n);
+		public void Set(int index){
+			MemberClick(index);
 		}
 
 		

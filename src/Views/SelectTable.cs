@@ -20,17 +20,17 @@ namespace GALTETOR.Views {
 		/// Call ResetAll first to replace the contents.
 		/// </summary>
 		public void Create(string[] source){
-			List<ColorToggle> button = new List<ColorToggle>();
+			List<ColorToggle> newButtons = new List<ColorToggle>();
 			for(var i=0;i<source.Length;i++){
 				var title = source[i];
-				button.Add(this.CreateCell(title));
+				newButtons.Add(this.CreateCell(title));
 			}
-			Buttons = button;
+			Buttons = newButtons;
 		}
 		
 		public void ColorApply(){
-			foreach(var l in Labels){
-				l.color = Color.white;
+			foreach(var label in Labels){
+				label.color = Color.white;
 			}
 		}
 
@@ -51,8 +51,8 @@ namespace GALTETOR.Views {
 			cellTap.onClick.Add(new EventDelegate(() => {
 				// The index is looked up at tap time, so it stays correct after inserts and
 				// removals shift the cells.
-				var index2 = this.GetIndex(go.transform);
-				this.CellTap(index2);
+				var tappedIndex = this.GetIndex(go.transform);
+				this.CellTap(tappedIndex);
 			}));
 
 			return cellTap;

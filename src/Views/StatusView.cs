@@ -59,17 +59,17 @@ namespace GALTETOR.Views
             _hpLabel.text = UILocalize.GetLocalizedString("Hp") + "  " + hp + "/" + _hpMax;
 
             // gauge
-            float r = Mathf.Clamp01((float)hp / (float)_hpMax);
-            _gaugeSprite.transform.localScale = new Vector3(r, 1f, 1f);
+            float hpRate = Mathf.Clamp01((float)hp / _hpMax);
+            _gaugeSprite.transform.localScale = new Vector3(hpRate, 1f, 1f);
 
             // Half health or less switches to the crisis colour; exactly 0 also uses the dead
             // colour for the label.
-            if (r > 0.5)
+            if (hpRate > 0.5)
             {
                 _hpLabel.color = Color.white;
                 _gaugeSprite.color = normalColor;
             }
-            else if (r <= 0.5)
+            else if (hpRate <= 0.5)
             {
                 _hpLabel.color = crisisColor;
                 _gaugeSprite.color = crisisColor;

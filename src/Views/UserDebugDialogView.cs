@@ -73,11 +73,11 @@ namespace GALTETOR.Views
 				var itemList = PlayManager.ProjectData.Item;
 				// The picker opens at the current index, and a selection updates both the label
 				// and the index used by Show and GrantItem.
-				var p = Picker.MakePickerModel(itemList.Select(x => x.Name), gameObject, _picker);
-				p.SetPosition(_currentItemIndex);
-				p.onSelected += (string t, int i) => {
-					_itemSelect.SetText(t);
-					_currentItemIndex = i;
+				var picker = Picker.MakePickerModel(itemList.Select(x => x.Name), gameObject, _picker);
+				picker.SetPosition(_currentItemIndex);
+				picker.onSelected += (string name, int index) => {
+					_itemSelect.SetText(name);
+					_currentItemIndex = index;
 				};
 			});
 

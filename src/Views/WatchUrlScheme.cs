@@ -47,18 +47,16 @@ namespace GALTETOR.Views
         
         IEnumerator GetUrlSchemeAndroid()
         {
-            string func = CustomUrlSchemeAndroid.GetLaunchedUrlHost();
+            string urlHost = CustomUrlSchemeAndroid.GetLaunchedUrlHost();
             
-            if (func != null)
+            if (urlHost != null)
             {
-                int? id = null;
- 
                 // The overlay is shown only briefly before the link is handled.
                 Loading ld = this.LoadingOn();
                 yield return new WaitForSeconds(0.1f);
                 ld.Close();
                 
-                if (func == "dataopen")
+                if (urlHost == "dataopen")
                 {
                     string query = CustomUrlSchemeAndroid.GetLaunchedUrlQuery();
                     query = query.Replace("://", string.Empty);
