@@ -88,7 +88,6 @@ namespace GALTETOR {
         /// answer leaves the event untouched.
         /// </summary>
         private IEnumerator DeleteIterator() {
-            var res = true;
             // The alert is parented three levels above this cell, so the cell must sit at that
             // depth in the hierarchy or the parent lookup fails.
             var al = DataModels.CommonAlertViewModel.ShowMessageDouble(this.transform.parent.parent.parent.gameObject,
@@ -97,7 +96,7 @@ namespace GALTETOR {
                 UILocalize.GetLocalizedString("Floor_Event_Delete_Notice"));
             yield return al.AwaitResponse();
 
-            if (al.Response == res && this.onDelete != null) {
+            if (al.Response == true && this.onDelete != null) {
                 this.onDelete();
             }
         }

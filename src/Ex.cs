@@ -30,7 +30,6 @@ public static class Ex
     provider.GetBytes(bytes);
     provider.Dispose();
     var seed = BitConverter.ToInt32(bytes, 0);
-    var rand = new System.Random(seed);
-    return rand;
+    return new System.Random(seed);
   }
 }

@@ -118,7 +118,7 @@ public class UIJoystick : MonoBehaviour
 	
 	private void ApplyMovement()
 	{
-		Vector2 delta = (Vector2)innerPosition - centerPosition;
+		Vector2 delta = innerPosition - centerPosition;
 		
 		// Without normalising, each axis is clamped to the square; otherwise the delta is clamped
 		// to the circle.

@@ -14,13 +14,11 @@ public static class UISpriteExtensions
 
     // Copy the material so the shared atlas material is not altered.
     var mat = new Material(atlas.spriteMaterial);
-    var shader = Shader.Find("Custom/Unlit Solid Color");
-
-    mat.shader = shader;
+    mat.shader = Shader.Find("Custom/Unlit Solid Color");
 
     atlas.spriteMaterial = mat;
     sp.atlas = atlas;
-    sp.color = new Color(1f,1f,1f,1f);
+    sp.color = Color.white;
     sp.depth = origin.depth + 1;
 
     return sp;
@@ -29,8 +27,7 @@ public static class UISpriteExtensions
   public static void SetAtlas( this UISprite sp, CharacterGraphic data )
   {
     // Atlas is expected at Resources/Atlases/<name>/<name>.
-    UIAtlas atlas = Resources.Load<UIAtlas>("Atlases/" + data.AtlasName + "/" + data.AtlasName );
-    sp.atlas = atlas;
+    sp.atlas = Resources.Load<UIAtlas>("Atlases/" + data.AtlasName + "/" + data.AtlasName );
     sp.spriteName = data.SpriteKey;
   }
 }

@@ -10,21 +10,18 @@ namespace GALTETOR.API {
 			// The lineup file name ends with the localized nation code, so each region gets its
 			// own list.
 			string url = string.Format (BaseURL + "storelineup_" + UL.G("Nation_Code"));
-			WWW get = new WWW (url);
-			return get;
+			return new WWW (url);
 		}
 		
 		public static WWW BannerImage (string imageName) {
 			// The name is joined straight into the URL, so the name must already be URL-safe.
 			string url = string.Format (BaseURL + imageName + ".png");
-			WWW get = new WWW (url);
-			return get;
+			return new WWW (url);
 		}
 
 		public static WWW Settings () {
 			string url = string.Format (BaseURL + "settings");
-			WWW get = new WWW (url);
-			return get;
+			return new WWW (url);
 		}
 	}
 }

@@ -269,8 +269,8 @@ namespace GALTETOR.CreatorWeb
 
       if ( www.error == null )
       {
-        var all_count = JsonReader.Deserialize<GetCountResponse>(www.text);
-        _allCount = int.Parse( all_count.all_count );
+        var response = JsonReader.Deserialize<GetCountResponse>(www.text);
+        _allCount = int.Parse( response.all_count );
         // Page count rounds up; e.g. 13 items give 3 pages, 0 items give 0.
         int page = _allCount % 6 > 0 ? 1 : 0;
         _denom = (_allCount.Value / 6) + page;

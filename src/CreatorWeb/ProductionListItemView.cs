@@ -23,12 +23,12 @@ namespace GALTETOR.CreatorWeb
     /// <summary>
     /// Star count is shown as given, as a string.
     /// </summary>
-    public void SetData( ProductionInfo i )
+    public void SetData( ProductionInfo info )
     {
-      _titleLabel.text = i.title;
-      _authorLabel.text = i.author;
-      _starCountLabel.text = i.star;
-      _info = i;
+      _titleLabel.text = info.title;
+      _authorLabel.text = info.author;
+      _starCountLabel.text = info.star;
+      _info = info;
     }
 
     /// <summary>

@@ -71,16 +71,16 @@ namespace TELVOBEX.Views
 
 			_grid.Reposition ();
 
-			_twoButtonsLayout.gameObject.SetActive (false);
-			_singleButtonLayout.gameObject.SetActive (false);
+			_twoButtonsLayout.SetActive (false);
+			_singleButtonLayout.SetActive (false);
 
 			if (cancel != null) {
 				_okButtonLabel.text = ok;
 				_cancelButtonLabel.text = cancel;
-				_twoButtonsLayout.gameObject.SetActive (true);
+				_twoButtonsLayout.SetActive (true);
 			} else {
 				_oneButtonLabel.text = ok;
-				_singleButtonLayout.gameObject.SetActive (true);
+				_singleButtonLayout.SetActive (true);
 			}
 
 			Response = null;
@@ -116,8 +116,7 @@ namespace TELVOBEX.Views
 		public static AlertView MakeAlertViewModel (string title, string text, string ok, string cancel,
 		                                    GameObject root, GameObject alert)
 		{
-			GameObject test = NGUITools.AddChild (root, alert);
-			var obj = test.GetComponent<AlertView>();
+			var obj = NGUITools.AddChild (root, alert).GetComponent<AlertView>();
 			obj.Set (title, text, ok, cancel);
 			return obj;
 		}
